@@ -1,0 +1,18 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Net;
+using Microsoft.Xna.Framework.Storage;
+using Microsoft.Xna.Framework.Audio;
+using SynapseGaming.LightingSystem.Shadows;
+
+namespace AskMyAvatar
+{
+    public class Cue3D
+    {
+        public Cue Cue;
+        public IAudioEmitter Emitter;
+        public float CurrentGameTime;       // When the cue was created  
+        public int UniqueMachineIdentifier;
+        public bool CueIsTiedToAnArcadeMachine = false;
+        public int ArcadeMachineIndex;
+    }
+}

@@ -1,0 +1,7 @@
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework;
+
+namespace AskMyAvatar
+{
+    public delegate void AfterStopDelegate();
+}
