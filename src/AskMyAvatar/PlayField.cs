@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;
 using SynapseGaming.LightingSystem.Rendering;
-using SynapseGaming.LightingSystem.Shadows;
 using SynapseGaming.LightingSystem.Core;
 using DPSF;
 using SynapseGaming.LightingSystem.Collision.Controllers;

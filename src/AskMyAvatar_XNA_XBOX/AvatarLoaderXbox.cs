@@ -38,7 +38,7 @@ namespace AskMyAvatar
         public void Initialize(AskMyAvatarGame askmyavatar, AvatarManagerBase avatar_manager)
         {
             base.Initialize(askmyavatar, avatar_manager);
-            NAMES_FULL_PATH = "Content\\" + NAMES_FOLDER_NAME + "\\" + NAMES_FILE_NAME;
+            NAMES_FULL_PATH = Path.Combine(AppContext.BaseDirectory, "Content", NAMES_FOLDER_NAME, NAMES_FILE_NAME);
 
             Reset();
         }
@@ -192,7 +192,7 @@ namespace AskMyAvatar
             if (mAvatarLoadingState == eAvatarLoadingState.AVATAR_LOADING_STATE__DONE)
                 return;
 
-            if (mAvatarLoadingState == eAvatarLoadingState.AVATAR_LOADING_STATE__NONE)
+            if (mAvatarLoadingState == eAvatarLoadingState.AVATAR_LOADING_STATE__NOT_STARTED)
                 return;
 
             if (mAvatarLoadingState == eAvatarLoadingState.AVATAR_LOADING_STATE__WAITING_FOR_LOAD)
@@ -313,7 +313,7 @@ namespace AskMyAvatar
         //*************************************************************************************
         private void Async_LoadFriendsAvatarDescription(IAsyncResult result)
         {
-            if (mAvatarLoadingState == eAvatarLoadingState.AVATAR_LOADING_STATE__NONE)
+            if (mAvatarLoadingState == eAvatarLoadingState.AVATAR_LOADING_STATE__NOT_STARTED)
                 return;  // could be paused or some other action already put us here
 
             string avatars_name = mCurrentFriendsName;

@@ -121,28 +121,28 @@ namespace AskMyAvatar
             {
                 switch (mFadeToBlackReturnFunction)
                 {
-                    case AskMyAvatarGameTransitions.SPLASH_SCREEN_TO_PRESS_TO_START_TRANSITION:
+                    case AskMyAvatarGame.FADE_TO_BLACK_RETURN_FUNCTION_TRANSITION_FROM_SPLASH_SCREEN_TO_PRESS_START_SCREEN:
                         this.AskMyAvatarGame.mGameTransitioners.TransitionFromSplashScreenToPressStartScreen(game_time);
                         break;
-                    case AskMyAvatarGameTransitions.PRESS_TO_START_TO_MAIN_MENU_TRANSITION:
+                    case AskMyAvatarGame.FADE_TO_BLACK_RETURN_FUNCTION_TRANSITION_FROM_PRESS_START_SCREEN_TO_MAIN_MENU:
                         this.AskMyAvatarGame.mGameTransitioners.TransitionFromPressStartScreenToMainMenu(game_time);
                         break;
-                    case AskMyAvatarGameTransitions.MAIN_MENU_TO_PRESS_TO_START_TRANSITION:
+                    case AskMyAvatarGame.FADE_TO_BLACK_RETURN_FUNCTION_TRANSITION_FROM_MAIN_MENU_TO_PRESS_START_SCREEN:
                         this.AskMyAvatarGame.mGameTransitioners.TransitionFromMainMenuToPressStartScreen(game_time);
                         break;
-                    case AskMyAvatarGameTransitions.MAIN_MENU_TO_LOADING_TRANSITION:
+                    case AskMyAvatarGame.FADE_TO_BLACK_RETURN_FUNCTION_TRANSITION_FROM_MAIN_MENU_TO_LOADING_SCREEN:
                         this.AskMyAvatarGame.mGameTransitioners.TransitionFromMainMenuToLoadingScreen(game_time);
                         break;
-                    case AskMyAvatarGameTransitions.MAIN_MENU_TO_GAME_TRANSITION:
+                    case AskMyAvatarGame.FADE_TO_BLACK_RETURN_FUNCTION_TRANSITION_FROM_MAIN_MENU_TO_GAME:
                         this.AskMyAvatarGame.mGameTransitioners.TransitionFromMainMenuToGame(game_time);
                         break;
-                    case AskMyAvatarGameTransitions.EXIT_GAME:
+                    case AskMyAvatarGame.FADE_TO_BLACK_RETURN_FUNCTION_TRANSITION_FROM_EXIT_GAME:
                         HandleShuttingDownBeforeExiting();
                         break;
-                    case AskMyAvatarGameTransitions.GAME_TO_MAIN_MENU_TRANSITION:
+                    case AskMyAvatarGame.FADE_TO_BLACK_RETURN_FUNCTION_TRANSITION_FROM_GAME_TO_MAIN_MENU:
                         this.AskMyAvatarGame.mGameTransitioners.TransitionFromGameToMainMenu(game_time);
                         break;
-                    case AskMyAvatarGameTransitions.GAME_TO_PRESS_TO_START_TRANSITION:
+                    case AskMyAvatarGame.FADE_TO_BLACK_RETURN_FUNCTION_TRANSITION_FROM_GAME_TO_PRESS_START_SCREEN:
                         this.AskMyAvatarGame.mGameTransitioners.TransitionFromGameToPressStartScreen(game_time);
                         break;
                     default:

@@ -25,11 +25,10 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Content;
 using DPSF;
 using EasyStorage;
-using AvatarCustomAnimation;
+using CustomAvatarAnimation;
 using SynapseGaming.LightingSystem.Collision;
 using SynapseGaming.LightingSystem.Core;
 using SynapseGaming.LightingSystem.Effects;
-using SynapseGaming.LightingSystem.Effects.Forward;
 using SynapseGaming.LightingSystem.Rendering;
 #endregion // Using Statements
 
@@ -336,8 +335,13 @@ namespace AskMyAvatar
             GAMESTATE_MAIN_MENU,
             GAMESTATE_TRANSITIONING_TO_GAME,
             GAMESTATE_GAME,
-            Count
+            Count,
+            GAMESTATE_UNKNOWN
         };
+
+        // Save files name the generation and the game they were written by.
+        public enum ECurrentGenerationType { FIRST = 0 };
+        public enum eGames { ORIGINAL = 0, ORIGINAL_TO_VERY_ROUGH };
         private Actions mGameState = Actions.GAMESTATE_SPLASH_SCREEN;
         private Actions mPreviousGameState = Actions.Count;
         public bool mbIsExitingToMainMenu = false;
@@ -565,6 +569,40 @@ namespace AskMyAvatar
         #endregion // Camera
 
         
+        #region Constructor
+        public AskMyAvatarGame()
+        {
+            mGraphics = new GraphicsDeviceManager(this);
+            mGraphics.PreferredBackBufferWidth = DEFAULT_SCREEN_SIZE_HORIZONTAL;
+            mGraphics.PreferredBackBufferHeight = DEFAULT_SCREEN_SIZE_VERTICAL;
+            mGraphics.PreparingDeviceSettings += PrepareDeviceSettings;
+
+            gScreenSize_Width = DEFAULT_SCREEN_SIZE_HORIZONTAL;
+            gScreenSize_Height = DEFAULT_SCREEN_SIZE_VERTICAL;
+            SCREEN_WIDTH_CENTER = gScreenSize_Width / 2;
+            SCREEN_HEIGHT_CENTER = gScreenSize_Height / 2;
+            mCacheVarsBasedOnVideoResolution_OnceOnFreshBoot = true;
+            gConsolePrint_String = "";
+
+            Content.RootDirectory = CONTENT_ROOT_DIRECTORY;
+            Window.Title = PROJECT_TITLE;
+
+            // Sunburn - Lightning Engine
+            mSunBurnCoreSystem = new SunBurnCoreSystem(Services, Content);
+            mSceneInterface = new SceneInterface(mGraphics);
+            mSceneState = new SceneState();
+            mFrameBuffers = new FrameBuffers(DEFAULT_SCREEN_SIZE_HORIZONTAL, DEFAULT_SCREEN_SIZE_VERTICAL, DetailPreference.High, DetailPreference.Low);
+            mPreferences = new SystemPreferences();
+            mSplashScreenGameComponent = new SplashScreenGameComponent(this);
+            Components.Add(mSplashScreenGameComponent);
+
+            LockFrameRate();
+
+            ResetOnFreshBoot();
+        }
+        #endregion // Constructor
+
+
         #region Reset On Fresh Boot
         // Create the classes for the game - Threads Safe if they're always created here
         private void ResetOnFreshBoot()     // Only used on the XBOX 360
@@ -1252,7 +1290,8 @@ namespace AskMyAvatar
             mLoadingScreen_BackgroundThread = new Thread(BackgroundWorkerThread);
             mLoadingScreen_BackgroundThreadExit = new ManualResetEvent(false);
 
-            mLoadingScreen_GraphicsDevice = GraphicsDevice;
+            // DesktopGL refuses graphics calls off the main thread: with no device the thread draws nothing (DrawLoadAnimation).
+            mLoadingScreen_GraphicsDevice = null;
 
             if (mLoadingScreen_BackgroundThread != null)
             {
@@ -1274,7 +1313,6 @@ namespace AskMyAvatar
         private void BackgroundWorkerThread()
         {
             long last_time = Stopwatch.GetTimestamp();
-            Thread.CurrentThread.SetProcessorAffinity(BACKGROUND_THREAD_PROCESSOR_AFFINITY);
 
             while (!mLoadingScreen_BackgroundThreadExit.WaitOne(33))
             {
@@ -3276,7 +3314,7 @@ namespace AskMyAvatar
 		/// When the game exits, clean up all the systems being used.
 		/// QUitting App - Quit/Kill System
 		/// </summary>
-		protected override void OnExiting(Object sender, EventArgs args)
+		protected override void OnExiting(Object sender, ExitingEventArgs args)
 		{
             base.OnExiting(sender, args);
         }

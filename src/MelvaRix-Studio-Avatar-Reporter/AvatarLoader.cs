@@ -2,8 +2,7 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using SynapseGaming.LightingSystem.Rendering;
-using AvatarCustomAnimation;
-using Microsoft.Xna.Framework.Storage;
+using CustomAvatarAnimation;
 
 namespace AskMyAvatar
 {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Avatar;
 using Microsoft.Xna.Framework.Graphics;
 
 using SynapseGaming.LightingSystem.Rendering;

@@ -1,8 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Net;
-using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Audio;
-using SynapseGaming.LightingSystem.Shadows;
 
 namespace AskMyAvatar
 {

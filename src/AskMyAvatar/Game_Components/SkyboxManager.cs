@@ -5,13 +5,8 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Net;
-using Microsoft.Xna.Framework.Storage;
 using SynapseGaming.LightingSystem.Core;    // Needed for ISceneState
-using SynapseGaming.LightingSystem.Lights;
-using SynapseGaming.LightingSystem.Models;
 using SynapseGaming.LightingSystem.Rendering;
-using SynapseGaming.LightingSystem.Shadows;
-using SynapseGaming.LightingSystem.Core.Modules;
 
 namespace AskMyAvatar
 {

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
-using DPSF.ParticleSystem;
 using SynapseGaming.LightingSystem.Core;
 using SynapseGaming.LightingSystem.Rendering;
 using EasyStorage;
@@ -196,12 +195,12 @@ namespace AskMyAvatar
 
         public void LoadTexturesBasedOnResolution()
         {
-            AskMyAvatarGame.JustLoadObjectProperly<Texture2D>(ref mStatsDialogBackground, "Textures/DialogBoxes/StatsDialog");
-            AskMyAvatarGame.JustLoadObjectProperly<Texture2D>(ref mYES_GraphTexture, "Textures/DialogBoxes/YES_Graph");
-            AskMyAvatarGame.JustLoadObjectProperly<Texture2D>(ref mNO_GraphTexture, "Textures/DialogBoxes/NO_Graph");
+            AskMyAvatarGame.JustLoadObjectProperly(ref mStatsDialogBackground, "Textures/DialogBoxes/StatsDialog");
+            AskMyAvatarGame.JustLoadObjectProperly(ref mYES_GraphTexture, "Textures/DialogBoxes/YES_Graph");
+            AskMyAvatarGame.JustLoadObjectProperly(ref mNO_GraphTexture, "Textures/DialogBoxes/NO_Graph");
 
-            AskMyAvatarGame.JustLoadObjectProperly<Texture2D>(ref mAnimatedResponse.mYES_Texture, "Textures/HUD/Yes");
-            AskMyAvatarGame.JustLoadObjectProperly<Texture2D>(ref mAnimatedResponse.mNO_Texture, "Textures/HUD/No");
+            AskMyAvatarGame.JustLoadObjectProperly(ref mAnimatedResponse.mYES_Texture, "Textures/HUD/Yes");
+            AskMyAvatarGame.JustLoadObjectProperly(ref mAnimatedResponse.mNO_Texture, "Textures/HUD/No");
         }
 
         public void VideoResolutionChanged(bool is_swapping_hi_low_res_textures)
@@ -375,7 +374,7 @@ namespace AskMyAvatar
                 float tex_y_center = AskMyAvatarGame.SCREEN_HEIGHT_CENTER - tex_height / 2;
 
 
-                Color draw_color = new Color(255, 255, 255, (byte)mAnimatedResponse.mWaveHUDTransparency);
+                Color draw_color = new Color(255, 255, 255, (int)(byte)mAnimatedResponse.mWaveHUDTransparency);
                 sprite_batch.Draw(mAnimatedResponse.mAnimatedResponseTextureToUse, new Vector2((tex_x_center - (mAnimatedResponse.mWaveHUDScale * 130.0f)), (tex_y_center - (mAnimatedResponse.mWaveHUDScale * 75.0f))), null, draw_color, 0, new Vector2(), 1.0f + mAnimatedResponse.mWaveHUDScale, 0, 0);
 
                 AskMyAvatarGame.mGraphics.GraphicsDevice.BlendState = original_blend;

@@ -3,12 +3,7 @@ using System;
 using SynapseGaming.LightingSystem.Core;
 using SynapseGaming.LightingSystem.Rendering;
 using SynapseGaming.LightingSystem.Effects;
-using SynapseGaming.LightingSystem.Lights;
-using SynapseGaming.LightingSystem.Shadows;
-using SynapseGaming.LightingSystem.Effects.Materials;
 
-using Maps;
-using Maps.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;

@@ -63,7 +63,7 @@ namespace AskMyAvatar
         public void Initialize(AskMyAvatarGame askmyavatar)
         {
             this.AskMyAvatarGame = askmyavatar;
-            DEFINITIONS_FULL_PATH = @"Content\Questions\" + QUESTIONS_FILE_NAME;
+            DEFINITIONS_FULL_PATH = Path.Combine(AppContext.BaseDirectory, "Content", "Questions", QUESTIONS_FILE_NAME);
             mNoMoreQuestionsToView = false;
             mVirtualKeyboardEntryResult = null;
             mTextEntryComplete = false;

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 
 using System.Globalization;
 
@@ -189,8 +188,8 @@ namespace AskMyAvatar
             if (mScores != null)
             {
                 // clear all lists
-                int numLists = mScores.getFullListSize(0);
-                for (int i = 0; i < numLists; i++)
+                int num_entries = mScores.getFullListSize(0);
+                for (int i = 0; i < num_entries; i++)
                 {
                     mScores.removeTopEntry(0);
                 }
@@ -809,7 +808,7 @@ namespace AskMyAvatar
 
         private void DrawBackground(SpriteBatch sprite_batch)
         {
-            Color tintColor = new Color(255, 255, 255, BACKGROUND_TRANSPARENCY);
+            Color tintColor = new Color(255, 255, 255, (int)BACKGROUND_TRANSPARENCY);
 
             sprite_batch.Draw(mFadeToBlackTexture, new Vector2(BACKGROUND_POS_X, BACKGROUND_POS_Y),
                 null, tintColor, 0.0f, new Vector2(0, 0), BACKGROUND_SCALE, SpriteEffects.None, 0.0f);
@@ -825,7 +824,7 @@ namespace AskMyAvatar
                 DrawBackground(sprite_batch);
                 int pos_x = (int)(BACKGROUND_POS_X + AskMyAvatarGame.gScreenSize_Width * DEBUG_ONLINE_MESSAGE_POS_X);
                 int pos_y = (int)(BACKGROUND_POS_Y + AskMyAvatarGame.gScreenSize_Height * DEBUG_ONLINE_MESSAGE_POS_Y);
-                string msg = "Server Version: " + AskMyAvatarGame.mServerMajorVersion + "." + AskMyAvatarGame.mServerMinorVersion;
+                string msg = "Server Version: " + AskMyAvatarGame.ASK_MY_AVATAR_SERVER_MAJOR_VERSION + "." + AskMyAvatarGame.ASK_MY_AVATAR_SERVER_MINOR_VERSION;
                 Vector2 vec = new Vector2(pos_x, pos_y);
                 pos_y += 20;
                 Color color = Color.White;

@@ -10,27 +10,18 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Net;
-using Microsoft.Xna.Framework.Storage;
 
 using SynapseGaming.LightingSystem.Core;
 using SynapseGaming.LightingSystem.Rendering;
-using SynapseGaming.LightingSystem.Editor;
 using SynapseGaming.LightingSystem.Effects;
-using SynapseGaming.LightingSystem.Animation;
-using SynapseGaming.LightingSystem.Landscape;
-using SynapseGaming.LightingSystem.Physics;
 
 #if WINDOWS
 
     #if DEBUG
-        using SynapseGaming.LightingSystem.Editor;
     #endif
 
 #endif
 
-using SynapseGaming.LightingSystem.Shadows;
-using SynapseGaming.LightingSystem.Utils;
-using SynapseGaming.LightingSystem.Lights;
 
 
 

@@ -407,7 +407,7 @@ namespace AskMyAvatar
         {
             int width_position = (int)(AskMyAvatarGame.gScreenSize_Width * VERSION_TEXT_X);
             int height_position = (int)(AskMyAvatarGame.gScreenSize_Height * VERSION_TEXT_Y);
-            string version_string = AskMyAvatarGame.gVersionBuildNumber.ToString() + "." + AskMyAvatarGame.gVersionBuildNumber_Revision.ToString();
+            string version_string = AskMyAvatarGame.ASK_MY_AVATAR_MAJOR_VERSION.ToString() + "." + AskMyAvatarGame.ASK_MY_AVATAR_MINOR_VERSION.ToString();
             AskMyAvatarGame.DrawStringWithShadow(sprite_batch, AskMyAvatarGame.mcFont_12,
                 version_string,
                 new Vector2(width_position, height_position), Color.White);

@@ -5,8 +5,6 @@ using Microsoft.Xna.Framework.Audio;
 
 using SynapseGaming.LightingSystem.Core;
 using SynapseGaming.LightingSystem.Rendering;
-using SynapseGaming.LightingSystem.Shadows;
-using SynapseGaming.LightingSystem.Lights;
 
 
 

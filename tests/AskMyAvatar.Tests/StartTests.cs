@@ -1,0 +1,45 @@
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace AskMyAvatar.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void BootReachesPressStart()
+        {
+            using (GameRun run = new GameRun())
+            {
+                run.BootToPressStart();
+                Assert.Equal(AskMyAvatarGame.Actions.GAMESTATE_PRESS_START_SCREEN, run.Game.GetGameState());
+            }
+        }
+
+        [Fact]
+        public void StartSignsInAndEntersTheGameWithThePauseMenuOpen()
+        {
+            using (GameRun run = new GameRun("StartTester"))
+            {
+                run.EnterGame();
+                Assert.True(run.Game.IsPauseMenuEnabled());
+                Assert.Equal("StartTester", run.Game.GetSignedInGamerTag());
+            }
+        }
+
+        [Fact]
+        public void QuitReturnsToPressStartWhereBEndsTheGame()
+        {
+            using (GameRun run = new GameRun())
+            {
+                run.EnterGame();
+                run.Tap(Buttons.DPadDown);
+                run.Tap(Buttons.DPadDown);
+                run.Tap(Buttons.A);
+                run.RunUntil(() => run.Game.GetGameState() == AskMyAvatarGame.Actions.GAMESTATE_PRESS_START_SCREEN && !run.Game.IsFadingFromBlack());
+
+                run.Tap(Buttons.B);
+                run.RunUntil(() => run.Game.mGameIsExiting);
+            }
+        }
+    }
+}
