@@ -90,7 +90,7 @@ namespace AskMyAvatar
                 mcAudioManager = new AudioEngine(contentFolder + @"\Audio\cat.xgs");
                 mSoundBank = new SoundBank(mcAudioManager, contentFolder + @"\Audio\Sound Bank.xsb");
                 mWaveBank = new WaveBank(mcAudioManager, contentFolder + @"\Audio\Wave Bank.xwb");
-                mMusicWaveBank = new WaveBank(mcAudioManager, contentFolder + @"\Audio\Music Wave Bank.xwb", 0, 8);
+                mMusicWaveBank = new WaveBank(mcAudioManager, contentFolder + @"\Audio\Music Wave Bank.xwb");     // MonoGame DesktopGL has no XACT streaming: the music bank is loaded in memory
             }
             catch (Exception)
             {
