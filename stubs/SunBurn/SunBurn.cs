@@ -408,7 +408,7 @@ namespace SynapseGaming.LightingSystem.Collision.Controllers
             set { mComponent.PlayerIndex = value; }
         }
 
-        /// <summary>Object-space direction: X right, Y forward; its length is the share of MaximumSpeed.</summary>
+        /// <summary>Object-space direction: X right, Y forward. The entity walks that way at MaximumSpeed.</summary>
         public void Move(Vector2 objectSpaceDirection) { mMove = objectSpaceDirection; }
 
         internal void Apply(SceneEntity entity, float elapsed)
@@ -416,9 +416,7 @@ namespace SynapseGaming.LightingSystem.Collision.Controllers
             if (mMove == Vector2.Zero)
                 return;
             Matrix world = entity.World;
-            Vector3 direction = world.Right * mMove.X + world.Forward * mMove.Y;
-            if (direction.Length() > 1f)
-                direction.Normalize();
+            Vector3 direction = Vector3.Normalize(world.Right * mMove.X + world.Forward * mMove.Y);
             world.Translation += direction * mComponent.MaximumSpeed * elapsed;
             entity.World = world;
             mMove = Vector2.Zero;

@@ -37,8 +37,10 @@ namespace AskMyAvatar.Tests
                 run.Tap(Buttons.A);
                 run.RunUntil(() => run.Game.GetGameState() == AskMyAvatarGame.Actions.GAMESTATE_PRESS_START_SCREEN && !run.Game.IsFadingFromBlack());
 
+                bool exited = false;
+                run.Game.Exiting += (sender, args) => exited = true;
                 run.Tap(Buttons.B);
-                run.RunUntil(() => run.Game.mGameIsExiting);
+                run.RunUntil(() => exited);
             }
         }
     }
