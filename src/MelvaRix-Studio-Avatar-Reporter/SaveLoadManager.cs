@@ -550,7 +550,7 @@ namespace AskMyAvatar
                                         AskMyAvatarGame.SetUserPreferences_EffectsVolume(float.Parse(reader.ReadLine()));
                                         AskMyAvatarGame.SetUserPreferences_PlayUsersMusic(bool.Parse(reader.ReadLine()));
 
-                                        if (!((load_version == (int)AskMyAvatarGame.ECurrentGenerationType.FIRST && load_generation == (int)AskMyAvatarGame.eGames.ORIGINAL) || 
+                                        if (((load_version == (int)AskMyAvatarGame.ECurrentGenerationType.FIRST && load_generation == (int)AskMyAvatarGame.eGames.ORIGINAL) || 
                                               (load_version == (int)AskMyAvatarGame.ECurrentGenerationType.FIRST && load_generation == (int)AskMyAvatarGame.eGames.ORIGINAL_TO_VERY_ROUGH)))
                                         {
                                             AskMyAvatarGame.SetUserPreferences_InvertXAxis(bool.Parse(reader.ReadLine()));

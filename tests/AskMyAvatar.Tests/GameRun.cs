@@ -61,6 +61,18 @@ namespace AskMyAvatar.Tests
             Frames(3);
         }
 
+        /// <summary>Chooses QUIT in the pause menu and waits for the Press Start screen.</summary>
+        public void QuitToPressStart()
+        {
+            if (!Game.IsPauseMenuEnabled())
+                Tap(Buttons.Start);
+            Game.mPauseMenu.mCurrentPauseMenuLineSelected = 0;
+            Tap(Buttons.DPadDown);
+            Tap(Buttons.DPadDown);
+            Tap(Buttons.A);
+            RunUntil(() => Game.GetGameState() == AskMyAvatarGame.Actions.GAMESTATE_PRESS_START_SCREEN && !Game.IsFadingFromBlack());
+        }
+
         /// <summary>Closes the pause menu the game opens on entry (ANSWER QUESTIONS!).</summary>
         public void StartAnswering()
         {

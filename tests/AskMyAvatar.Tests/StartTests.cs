@@ -32,10 +32,7 @@ namespace AskMyAvatar.Tests
             using (GameRun run = new GameRun())
             {
                 run.EnterGame();
-                run.Tap(Buttons.DPadDown);
-                run.Tap(Buttons.DPadDown);
-                run.Tap(Buttons.A);
-                run.RunUntil(() => run.Game.GetGameState() == AskMyAvatarGame.Actions.GAMESTATE_PRESS_START_SCREEN && !run.Game.IsFadingFromBlack());
+                run.QuitToPressStart();
 
                 bool exited = false;
                 run.Game.Exiting += (sender, args) => exited = true;

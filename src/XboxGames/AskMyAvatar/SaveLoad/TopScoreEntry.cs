@@ -11,10 +11,21 @@ namespace AskMyAvatar
         public string QuestionsInfo { get; private set; }
         public int RankAtLastPageFill { get; set; }
 
+        /// <summary>
+        /// How many questions were answered yes or no: the scoreboards' ANSWERED column and their order.
+        /// </summary>
+        public int AnsweredCount { get; private set; }
+
         public TopScoreEntry(string gamertag, string questionsInfo)
         {
             Gamertag = gamertag;
             QuestionsInfo = questionsInfo;
+
+            foreach (char state in questionsInfo)
+            {
+                if (state == '2' || state == '3')
+                    AnsweredCount++;
+            }
         }
 
         public TopScoreEntry(BinaryReader reader) : this(reader.ReadString(), reader.ReadString())
@@ -25,20 +36,6 @@ namespace AskMyAvatar
         {
             writer.Write(Gamertag);
             writer.Write(QuestionsInfo);
-        }
-
-        /// <summary>
-        /// How many questions were answered yes or no: the scoreboards' ANSWERED column and their order.
-        /// </summary>
-        public int getAnsweredCount()
-        {
-            int answered = 0;
-            foreach (char state in QuestionsInfo)
-            {
-                if (state == '2' || state == '3')
-                    answered++;
-            }
-            return answered;
         }
     }
 }

@@ -66,7 +66,7 @@ namespace AskMyAvatar
             list.RemoveAll(e => e.Gamertag == entry.Gamertag);
 
             int index = 0;
-            while (index < list.Count && list[index].getAnsweredCount() >= entry.getAnsweredCount())
+            while (index < list.Count && list[index].AnsweredCount >= entry.AnsweredCount)
                 index++;
             list.Insert(index, entry);
 
