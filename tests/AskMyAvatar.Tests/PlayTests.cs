@@ -19,8 +19,11 @@ namespace AskMyAvatar.Tests
                 Vector3 player = run.Game.mPlayerCollider.World.Translation;
                 Vector3 camera = run.Game.camera.Position;
 
+                AvatarManagerXbox avatars = run.Game.mAvatarManager;
                 VirtualGamePad.MoveLeftStick(new Vector2(1, 0));
                 run.Frames(30);
+                Assert.Equal(AvatarAnimatorBase.AnimationType.Walk, avatars.mAvatars[avatars.mSignedInPlayerIndex].mCurrentAnimationType);
+                Assert.Contains(run.Game.mcAudioManager.activeCues, cue => cue.Cue.Name.StartsWith("Footstep"));
                 VirtualGamePad.MoveLeftStick(Vector2.Zero);
                 run.Frames(5);
 
