@@ -342,6 +342,7 @@ namespace AskMyAvatar
         // Save files name the generation and the game they were written by.
         public enum ECurrentGenerationType { FIRST = 0 };
         public enum eGames { ORIGINAL = 0, ORIGINAL_TO_VERY_ROUGH };
+
         private Actions mGameState = Actions.GAMESTATE_SPLASH_SCREEN;
         private Actions mPreviousGameState = Actions.Count;
         public bool mbIsExitingToMainMenu = false;
