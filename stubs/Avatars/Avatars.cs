@@ -20,8 +20,6 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public class AvatarDescription
     {
-        private static Random mRandom = new Random();
-
         private AvatarDescription(AvatarBodyType bodyType) { BodyType = bodyType; }
 
         public AvatarBodyType BodyType { get; }
@@ -29,7 +27,7 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public static AvatarDescription CreateRandom()
         {
-            return new AvatarDescription(mRandom.Next(2) == 0 ? AvatarBodyType.Female : AvatarBodyType.Male);
+            return new AvatarDescription(Random.Shared.Next(2) == 0 ? AvatarBodyType.Female : AvatarBodyType.Male);
         }
 
         /// <summary>Completes at once and calls back with the gamer's avatar.</summary>

@@ -82,11 +82,10 @@ namespace AskMyAvatar.Tests
         private static Scoreboards OpenScoreboards(GameRun run)
         {
             run.EnterGame();
-            Microsoft.Xna.Framework.Input.Buttons both = Buttons.LeftShoulder;
-            XboxController.VirtualGamePad.Press(both);
+            XboxController.VirtualGamePad.Press(Buttons.LeftShoulder);
             XboxController.VirtualGamePad.Press(Buttons.RightShoulder);
             run.Frames(2);
-            XboxController.VirtualGamePad.Release(both);
+            XboxController.VirtualGamePad.Release(Buttons.LeftShoulder);
             XboxController.VirtualGamePad.Release(Buttons.RightShoulder);
             run.Frames(2);
             Assert.True(GameRun.Field<bool>(run.Game.mPauseMenu, "mDEBUG_ScoreboardsEnabled"));

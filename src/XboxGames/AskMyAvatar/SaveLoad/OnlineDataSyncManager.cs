@@ -21,6 +21,8 @@ namespace AskMyAvatar
         private SignedInGamer mGamer;
         private IOnlineSyncTarget mTarget;
         private NetworkSession mSession;
+        private PacketReader mPacketReader = new PacketReader();
+        private PacketWriter mPacketWriter = new PacketWriter();
         private Action mAction = Action.NONE;
         private AfterStopDelegate mAfterStop;
         private bool mGameIsExiting;
@@ -148,12 +150,11 @@ namespace AskMyAvatar
             mSession.Update();
 
             MyState = State.RECEIVE;
-            PacketReader reader = new PacketReader();
             NetworkGamer sender;
             while (mSession.LocalGamers[0].IsDataAvailable)
             {
-                mSession.LocalGamers[0].ReceiveData(reader, out sender);
-                mTarget.readTransferRecord(reader);
+                mSession.LocalGamers[0].ReceiveData(mPacketReader, out sender);
+                mTarget.readTransferRecord(mPacketReader);
             }
 
             mTimeSinceLastSync += gameTime.ElapsedGameTime;
@@ -166,10 +167,9 @@ namespace AskMyAvatar
                 {
                     MyState = State.SEND;
                     mTarget.prepareForSending();
-                    PacketWriter writer = new PacketWriter();
-                    while (mTarget.writeTransferRecord(writer))
+                    while (mTarget.writeTransferRecord(mPacketWriter))
                     {
-                        mSession.LocalGamers[0].SendData(writer, SendDataOptions.ReliableInOrder);
+                        mSession.LocalGamers[0].SendData(mPacketWriter, SendDataOptions.ReliableInOrder);
                     }
                     mTarget.endSynchronization();
                 }
