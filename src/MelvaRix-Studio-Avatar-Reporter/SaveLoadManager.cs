@@ -353,7 +353,7 @@ namespace AskMyAvatar
                                         if ((load_version == (int)AskMyAvatarGame.ECurrentGenerationType.FIRST && load_game_id == (int)AskMyAvatarGame.eGames.ORIGINAL) ||
                                             (load_version == (int)AskMyAvatarGame.ECurrentGenerationType.FIRST && load_game_id == (int)AskMyAvatarGame.eGames.ORIGINAL_TO_VERY_ROUGH))
                                         {
-                                            AskMyAvatarGame.mEnvironmentManager.SetCurrentEnvironment(EnvironmentManager.eEnvironments.ENVIRONMENT_1);
+                                            AskMyAvatarGame.mEnvironmentManager.SetCurrentEnvironment((EnvironmentManager.eEnvironments)reader.ReadInt32());
                                         }
                                         else
                                         {
@@ -415,11 +415,10 @@ namespace AskMyAvatar
                                         if ((load_version == (int)AskMyAvatarGame.ECurrentGenerationType.FIRST && load_game_id == (int)AskMyAvatarGame.eGames.ORIGINAL) ||
                                             (load_version == (int)AskMyAvatarGame.ECurrentGenerationType.FIRST && load_game_id == (int)AskMyAvatarGame.eGames.ORIGINAL_TO_VERY_ROUGH))
                                         {
-                                            current_enviornment = EnvironmentManager.eEnvironments.ENVIRONMENT_1;
+                                            current_enviornment = (EnvironmentManager.eEnvironments)reader.ReadInt32();
                                         }
                                         else
                                         {
-                                            string gamer_tag = reader.ReadString();
                                             current_enviornment = (EnvironmentManager.eEnvironments)reader.ReadInt32();
                                         }
                                     }

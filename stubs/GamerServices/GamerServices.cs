@@ -1,8 +1,8 @@
 // Stand-in for Xbox LIVE sign-in, the Guide and the marketplace licence
 // (Microsoft.Xna.Framework.GamerServices), which MonoGame does not have and no registry serves.
 // One local profile, named by the setting AMA_GAMERTAG (default "Player"), signs in at once; it is on
-// LIVE with online, communication and purchase privileges and has no friends. The licence answers
-// unpaid: only a test's own call (internal) sets a paid one.
+// LIVE with online, communication and purchase privileges and has no friends (a test's own call may add
+// some). The licence answers unpaid: only a test's own call (internal) sets a paid one.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -34,11 +34,14 @@ namespace Microsoft.Xna.Framework.GamerServices
         public static SignedInGamerCollection SignedInGamers { get { return mSignedInGamers; } }
     }
 
-    public class FriendGamer : Gamer { }
+    public class FriendGamer : Gamer
+    {
+        internal FriendGamer(string gamertag) { Gamertag = gamertag; }
+    }
 
     public class FriendCollection : ReadOnlyCollection<FriendGamer>
     {
-        internal FriendCollection() : base(new List<FriendGamer>()) { }
+        internal FriendCollection(IList<FriendGamer> friends) : base(friends) { }
     }
 
     public class SignedInEventArgs : EventArgs
@@ -60,7 +63,10 @@ namespace Microsoft.Xna.Framework.GamerServices
         public bool IsSignedInToLive { get { return true; } }
         public GamerPresence Presence { get; } = new GamerPresence();
         public GamerPrivileges Privileges { get; } = new GamerPrivileges();
-        public FriendCollection GetFriends() { return new FriendCollection(); }
+        public FriendCollection GetFriends() { return new FriendCollection(Friends); }
+
+        /// <summary>None, unless a test's own call adds some.</summary>
+        internal List<FriendGamer> Friends { get; } = new List<FriendGamer>();
 
         public static event EventHandler<SignedInEventArgs> SignedIn;
         public static event EventHandler<SignedOutEventArgs> SignedOut;

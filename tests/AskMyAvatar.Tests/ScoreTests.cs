@@ -124,7 +124,10 @@ namespace AskMyAvatar.Tests
                     Assert.True(run.Game.GetSyncManager().IsEnabled());
 
                     for (int i = 0; i < 30; i++)
+                    {
                         scoreboards.DEBUG_AddOneScoreEntry(i);
+                        run.Game.GetSignedInGamer().Friends.Add(new FriendGamer("Player " + i));
+                    }
                     scoreboards.AddScoreToList();
                     run.Tap(Buttons.DPadDown);
                     Assert.Equal(1, GameRun.Field<int>(scoreboards, "mCurrentScoreboardPage"));
@@ -136,7 +139,9 @@ namespace AskMyAvatar.Tests
                     Assert.Contains(page, entry => entry != null && entry.Gamertag == "PlayerTagOne");
 
                     run.Tap(Buttons.X);
-                    Assert.Equal(1, run.Game.GetScores().getFilteredListSize(0, run.Game.GetSignedInGamer()));
+                    Assert.Equal(31, run.Game.GetScores().getFilteredListSize(0, run.Game.GetSignedInGamer()));
+                    run.Tap(Buttons.DPadDown);
+                    Assert.Equal(14, GameRun.Field<TopScoreEntry[]>(scoreboards, "mFriendsList")[0].RankAtLastPageFill);
 
                     run.Tap(Buttons.B);
                     run.QuitToPressStart();

@@ -380,6 +380,7 @@ namespace AskMyAvatar
                 return;
 
             mCurrentScoreboardPage++;
+            mAlreadyFilledInFriendsList = false;
 
             if (mCurrentScoreboardPage > GetTotalNumPagesWithData(listIndex_gameMode) - 1)
                 mCurrentScoreboardPage = 0;
@@ -392,6 +393,7 @@ namespace AskMyAvatar
                 return;
 
             mCurrentScoreboardPage--;
+            mAlreadyFilledInFriendsList = false;
 
             if (mCurrentScoreboardPage < 0)
                 mCurrentScoreboardPage = GetTotalNumPagesWithData(listIndex_gameMode) - 1;
