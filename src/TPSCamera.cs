@@ -74,10 +74,10 @@ namespace AskMyAvatar
             public Vector3 mTransitionTo;
             public Vector3 mTransitionPerFrame;
 
-            public void Init()
+            public void Init(Vector3 offset)
             {
                 mIsTransitioning = false;
-                mCurrent = TPSCamera.PositionOffset;
+                mCurrent = offset;
                 mTransitionTo = Vector3.Zero;
                 mTransitionPerFrame = Vector3.Zero;
             }
@@ -141,8 +141,8 @@ namespace AskMyAvatar
             mAdjustedTargetWithinBounds = Vector3.Zero;
 
             ResetCameraFOV();
-            mPositionOffsetInfo.Init();
-            mTargetOffsetInfo.Init();
+            mPositionOffsetInfo.Init(PositionOffset);
+            mTargetOffsetInfo.Init(TargetOffset);
         }
 
 

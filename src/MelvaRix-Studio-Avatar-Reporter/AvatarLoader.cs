@@ -55,6 +55,7 @@ namespace AskMyAvatar
         public bool LoadAvatar(int avatar_index, AvatarDescription avatar_description, Vector3 avatar_position, float avatar_rotation, string avatar_name)
         {
             bool did_load_succeed = false;
+            int avatar_count_before_load = mAvatarManagerBase.mAvatars.Count;
 
             try
             {
@@ -119,7 +120,7 @@ namespace AskMyAvatar
             }
             catch
             {
-                if (mAvatarManagerBase.mAvatars.Count > 0)
+                if (mAvatarManagerBase.mAvatars.Count > avatar_count_before_load)
                 {
                     mAvatarManagerBase.mAvatars.RemoveAt(mAvatarManagerBase.mAvatars.Count - 1);
                 }

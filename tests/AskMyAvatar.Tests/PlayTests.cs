@@ -71,6 +71,25 @@ namespace AskMyAvatar.Tests
         }
 
         [Fact]
+        public void AnAvatarNextToThePlayerTurnsToFaceItAndStaysHiddenOnceDisabled()
+        {
+            using (GameRun run = new GameRun())
+            {
+                run.StartAnswering();
+                int avatar = run.StandNextToAnAvatar();
+                run.Frames(30);
+                AvatarManagerBase.tAvatarInfo info = run.Game.mAvatarManager.mAvatars[avatar];
+                Vector3 facing = run.Game.mPlayerCollider.World.Translation - info.mPosition;
+                facing.Y = 0;
+                Assert.True(Vector3.Dot(Vector3.Normalize(facing), info.mSunburnsAvatarObject.World.Forward) > 0.99f);
+
+                run.Game.AvatarManager_DisableAvatar(avatar);
+                run.Frames(5);
+                Assert.Equal(SynapseGaming.LightingSystem.Core.ObjectVisibility.None, run.Game.mAvatarManager.mAvatars[avatar].mSunburnsAvatarObject.Visibility);
+            }
+        }
+
+        [Fact]
         public void AnsweringYesShowsTheResultsAndTheQuestionIsNotAskedAgain()
         {
             using (GameRun run = new GameRun())

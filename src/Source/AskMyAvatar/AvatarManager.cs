@@ -326,7 +326,7 @@ namespace AskMyAvatar
             {
                 if (i != mSignedInPlayerIndex)
                 {
-                    if (mAvatars[i].mAvatarRenderer.State != AvatarRendererState.Ready)
+                    if (!mAvatars[i].IsActive())
                     {
                         continue;
                     }
