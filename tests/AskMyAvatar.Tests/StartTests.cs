@@ -12,6 +12,7 @@ namespace AskMyAvatar.Tests
             {
                 run.BootToPressStart();
                 Assert.Equal(AskMyAvatarGame.Actions.GAMESTATE_PRESS_START_SCREEN, run.Game.GetGameState());
+                Assert.Equal(TPSCamera.TargetOffset, run.Game.camera.mTargetOffsetInfo.mCurrent);
             }
         }
 
@@ -38,6 +39,42 @@ namespace AskMyAvatar.Tests
                 run.Game.Exiting += (sender, args) => exited = true;
                 run.Tap(Buttons.B);
                 run.RunUntil(() => exited);
+            }
+        }
+
+        private static void OpenMainMenuAndChoose(GameRun run, int downs)
+        {
+            run.EnterGame();
+            run.Game.AskIfUserWantsToQuitToMainMenu();
+            run.Frames(1);
+            run.Tap(Buttons.DPadDown);
+            run.Tap(Buttons.A);
+            run.RunUntil(() => run.Game.GetGameState() == AskMyAvatarGame.Actions.GAMESTATE_MAIN_MENU && !run.Game.IsFadeToBlackSystemActive());
+            run.Tap(Buttons.A);
+            for (int i = 0; i < downs; i++)
+                run.Tap(Buttons.DPadDown);
+            run.Tap(Buttons.A);
+        }
+
+        [Fact]
+        public void MainMenuExitAsksToQuit()
+        {
+            using (GameRun run = new GameRun())
+            {
+                OpenMainMenuAndChoose(run, 4);
+                Assert.True(run.Game.IsConfirmationDialogEnabled());
+            }
+        }
+
+        [Fact]
+        public void MainMenuBuyGameInTrialGoesToTheMarketplaceAndLeavesTheGameUnpaid()
+        {
+            using (GameRun run = new GameRun())
+            {
+                OpenMainMenuAndChoose(run, 5);
+                Assert.False(run.Game.IsConfirmationDialogEnabled());
+                Assert.Equal(0, run.Game.mMainMenu.mCurrentFullMenuLineSelected);
+                Assert.True(run.Game.IsTrialMode());
             }
         }
     }

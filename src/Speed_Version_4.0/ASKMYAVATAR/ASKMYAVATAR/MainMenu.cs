@@ -113,8 +113,9 @@ namespace AskMyAvatar
             mMainMenuStrings[io] = "CREDITS"; ++io;
             mMainMenuStrings[io] = "EXIT"; ++io;
             mMainMenuStrings[io] = BUY_GAME_STRING; ++io;
+            mTotalNumLines_FullMenu = io;
 
-            mBuyGameMenuOptionIndex = 0;
+            mBuyGameMenuOptionIndex = io - 1;
 
             if (!AskMyAvatarGame.IsTrialMode())
                 mMainMenuStrings[mBuyGameMenuOptionIndex] = "";
@@ -433,7 +434,7 @@ namespace AskMyAvatar
                     mState = Actions.MENU_SUBMENU_SCOREBOARDS;
                     mScoreboards.Reset();
                 }
-                else if (current_selection == 6)
+                else if (current_selection == 5)
                 {
                     AskMyAvatarGame.mcAudioManager.Play3DCue("OptionSelection", AskMyAvatarGame.GetAudioCameraObject());
 
