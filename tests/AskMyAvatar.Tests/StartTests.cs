@@ -73,6 +73,7 @@ namespace AskMyAvatar.Tests
             {
                 OpenMainMenuAndChoose(run, 5);
                 Assert.False(run.Game.IsConfirmationDialogEnabled());
+                Assert.Equal(MainMenu.Actions.MENU_MAIN_PANEL, run.Game.mMainMenu.mState);
                 Assert.Equal(0, run.Game.mMainMenu.mCurrentFullMenuLineSelected);
                 Assert.True(run.Game.IsTrialMode());
             }
