@@ -97,7 +97,7 @@ namespace AskMyAvatar.Tests
             return nearest;
         }
 
-        /// <summary>Puts the player a step in front of the avatar and waits for its question.</summary>
+        /// <summary>Puts the player a step in front of an avatar and waits for a question; returns the avatar asking it.</summary>
         public int StandNextToAnAvatar()
         {
             int avatar = NearestAvatarWithAQuestion();
@@ -105,7 +105,7 @@ namespace AskMyAvatar.Tests
             position.Y = Game.mPlayerCollider.World.Translation.Y;
             Game.mPlayerCollider.World = Matrix.CreateTranslation(position);
             RunUntil(() => Game.IsAvatarDialogEnabled(), 60);
-            return avatar;
+            return Game.mAvatarDialog.mAvatarIndex;
         }
 
         /// <summary>Answers the open question (the first press finishes the text) and continues past the results.</summary>

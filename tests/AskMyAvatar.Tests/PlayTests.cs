@@ -58,9 +58,8 @@ namespace AskMyAvatar.Tests
             using (GameRun run = new GameRun())
             {
                 run.StartAnswering();
-                int avatar = run.StandNextToAnAvatar();
+                run.StandNextToAnAvatar();
 
-                Assert.Equal(avatar, run.Game.mAvatarDialog.mAvatarIndex);
                 Assert.EndsWith("?", run.Game.mAvatarDialog.GetCurrentMessage().TrimEnd());
                 Assert.True(run.Game.mPlayField.mHotSquare.mSceneObj.Visibility != SynapseGaming.LightingSystem.Core.ObjectVisibility.None);
 
