@@ -224,8 +224,8 @@ namespace AskMyAvatar
         // Cache off the current screen sizes
         public int gScreenSize_Width;
         public int gScreenSize_Height;
-        public int SCREEN_WIDTH_CENTER = 1280 / 2;
-        public int SCREEN_HEIGHT_CENTER = 720 / 2;
+        public int SCREEN_WIDTH_CENTER = DEFAULT_SCREEN_SIZE_HORIZONTAL / 2;
+        public int SCREEN_HEIGHT_CENTER = DEFAULT_SCREEN_SIZE_VERTICAL / 2;
         
         // ChaseCamera
         public TPSCamera camera;
@@ -3466,7 +3466,7 @@ namespace AskMyAvatar
 		#region ShouldUseHiDefAssets
 		public bool ShouldUseHiDefAssets()
 		{
-            if ( gScreenSize_Width > 1280 )
+            if ( gScreenSize_Width > MIN_SCREEN_SIZE_WIDTH )
 			{
 				return true;
 			}
@@ -3477,7 +3477,7 @@ namespace AskMyAvatar
 
         public bool ShouldUseHiDefAssets_ForText()
 		{
-            if ( (gScreenSize_Width > 1280) && (gScreenSize_Height > 900) )
+            if ( (gScreenSize_Width > MIN_SCREEN_SIZE_WIDTH) && (gScreenSize_Height > 900) )
 			{
 				return (true);
 			}
@@ -3894,7 +3894,7 @@ namespace AskMyAvatar
             }
 
 
-            int entries_count = 5000;
+            int entries_count = Globals.MAX_SCOREBOARD_ENTRIES_COUNT_PER_GAME_MODE;
 
             int offset = 0;
 
@@ -4013,7 +4013,7 @@ namespace AskMyAvatar
         
         public void SetCameraFOVToReach_IN_GAME(GameTime game_time)
         {
-            camera.SetCameraFOVToReach(40.0f, 0.95f);
+            camera.SetCameraFOVToReach(Globals.CAMERA_FOV__IN_GAME, 0.95f);
             
             
             camera.TransitionTo( ref camera.mPositionOffsetInfo, TPSCamera.PositionOffset, 20f, game_time );
@@ -4024,7 +4024,7 @@ namespace AskMyAvatar
         {
             if ( camera.mPlayerOutOfCameraBounds == false )
             {
-                camera.SetCameraFOVToReach(20.0f, 0.95f);
+                camera.SetCameraFOVToReach(Globals.CAMERA_FOV__PAUSE_MENU, Globals.FOV_TRANSITION_SPEED_TO_FROM_PAUSE_MENU);
 
 
                 camera.TransitionTo(ref camera.mPositionOffsetInfo, TPSCamera.PositionOffset_ForQuestion, 20f, game_time);
@@ -4036,7 +4036,7 @@ namespace AskMyAvatar
         {
             if (camera.mPlayerOutOfCameraBounds == false)
             {
-                camera.SetCameraFOVToReach(20.0f, 0.95f);
+                camera.SetCameraFOVToReach(Globals.CAMERA_FOV__QUESTIONS, Globals.FOV_TRANSITION_SPEED_TO_FROM_QUESTIONS_MENU);
 
 
                 camera.TransitionTo(ref camera.mPositionOffsetInfo, TPSCamera.PositionOffset_ForQuestion, 20f, game_time);

@@ -15,7 +15,7 @@ namespace AskMyAvatar
 
         private const float FADE_TO_BLACK_MIN_TRANSPARENCY = 0;
         private const float FADE_TO_BLACK_MAX_TRANSPARENCY = 255;
-        private float mFadeToBlackSpeed = 350;
+        private float mFadeToBlackSpeed = AskMyAvatarGame.FADE_TO_BLACK_SPEED__NORMAL;
 
         public Texture2D mFadeToBlackTexture;
         private Texture2D mFadeToWhiteTexture;

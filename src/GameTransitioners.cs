@@ -36,7 +36,7 @@ namespace AskMyAvatar
            AskMyAvatarGame.mbIsExitingToMainMenu = false;
            if (AskMyAvatarGame.IsFadeToBlackFullyBlack() == false)
            {
-               AskMyAvatarGame.DoFadeToBlack(350, 6);
+               AskMyAvatarGame.DoFadeToBlack(AskMyAvatarGame.FADE_TO_BLACK_SPEED__NORMAL, AskMyAvatarGame.FADE_TO_BLACK_RETURN_FUNCTION_TRANSITION_FROM_GAME_TO_MAIN_MENU);
                return;
            }
            //when the fade out is done....the little else is used as another cycle methinks...works properly
@@ -69,7 +69,7 @@ namespace AskMyAvatar
        {
            if (AskMyAvatarGame.IsFadeToBlackFullyBlack() == false)
            {
-               AskMyAvatarGame.DoFadeToBlack(350, 1);
+               AskMyAvatarGame.DoFadeToBlack(AskMyAvatarGame.FADE_TO_BLACK_SPEED__NORMAL, AskMyAvatarGame.FADE_TO_BLACK_RETURN_FUNCTION_TRANSITION_FROM_SPLASH_SCREEN_TO_PRESS_START_SCREEN);
                return;
            }
            //when the fade out is done....the little else is used as another cycle methinks...works properly
@@ -136,7 +136,7 @@ namespace AskMyAvatar
        {
            if (AskMyAvatarGame.IsFadeToBlackFullyBlack() == false)
            {
-               AskMyAvatarGame.DoFadeToBlack(350, 2);
+               AskMyAvatarGame.DoFadeToBlack(AskMyAvatarGame.FADE_TO_BLACK_SPEED__NORMAL, AskMyAvatarGame.FADE_TO_BLACK_RETURN_FUNCTION_TRANSITION_FROM_PRESS_START_SCREEN_TO_MAIN_MENU);
                return;
            }
            //when the fade out is done....the little else is used as another cycle methinks...works properly
@@ -173,7 +173,7 @@ namespace AskMyAvatar
            //this is the fade ot black version
            if (AskMyAvatarGame.IsFadeToBlackFullyBlack() == false)
            {
-               AskMyAvatarGame.DoFadeToBlack(350, 3);
+               AskMyAvatarGame.DoFadeToBlack(AskMyAvatarGame.FADE_TO_BLACK_SPEED__NORMAL, AskMyAvatarGame.FADE_TO_BLACK_RETURN_FUNCTION_TRANSITION_FROM_MAIN_MENU_TO_PRESS_START_SCREEN);
                return;
            }
            //when the fade out is done....the little else is used as another cycle methinks...works properly
@@ -201,7 +201,7 @@ namespace AskMyAvatar
            //this is the fade ot black version
            if (AskMyAvatarGame.IsFadeToBlackFullyBlack() == false)
            {
-               AskMyAvatarGame.DoFadeToBlack(350, 8);
+               AskMyAvatarGame.DoFadeToBlack(AskMyAvatarGame.FADE_TO_BLACK_SPEED__NORMAL, AskMyAvatarGame.FADE_TO_BLACK_RETURN_FUNCTION_TRANSITION_FROM_GAME_TO_PRESS_START_SCREEN);
                return;
            }
            //when the fade out is done....the little else is used as another cycle methinks...works properly
@@ -231,7 +231,7 @@ namespace AskMyAvatar
            //fade out first
            if (AskMyAvatarGame.IsFadeToBlackFullyBlack() == false)
            {
-               AskMyAvatarGame.DoFadeToBlack(350, 4);
+               AskMyAvatarGame.DoFadeToBlack(AskMyAvatarGame.FADE_TO_BLACK_SPEED__NORMAL, AskMyAvatarGame.FADE_TO_BLACK_RETURN_FUNCTION_TRANSITION_FROM_MAIN_MENU_TO_LOADING_SCREEN);
                return;
            }
            //when the fade out is done....the little else is used as another cycle methinks...works properly
@@ -253,7 +253,7 @@ namespace AskMyAvatar
                    AskMyAvatarGame.mEnvironmentManager.LoadEnvironment_1(AskMyAvatarGame, game_time);
 
                     AskMyAvatarGame.StopBackgroundLoadingThread();
-                   AskMyAvatarGame.mcAudioManager.IsPlaying("MUSIC_JourneyHome");
+                   AskMyAvatarGame.mcAudioManager.IsPlaying(AskMyAvatarGame.AUDIO_STRING__GAME_MUSIC);
                }
            }
 
@@ -274,7 +274,7 @@ namespace AskMyAvatar
             if (AskMyAvatarGame.IsFadeToBlackFullyBlack() == false)
             {
                 //let's fade in before we do the transition
-                AskMyAvatarGame.DoFadeFromBlack(100.0f);
+                AskMyAvatarGame.DoFadeFromBlack(AskMyAvatarGame.FADE_TO_BLACK_SPEED__SLOW);
             }
 
 
@@ -309,9 +309,9 @@ namespace AskMyAvatar
             AskMyAvatarGame.Game_StartNew(game_time);
             
             //don't stop the music if it is already playing...
-            if (AskMyAvatarGame.mcAudioManager.IsPlaying("MUSIC_JourneyHome") == false)
+            if (AskMyAvatarGame.mcAudioManager.IsPlaying(AskMyAvatarGame.AUDIO_STRING__GAME_MUSIC) == false)
             {
-                AskMyAvatarGame.mcAudioManager.Play3DCue("MUSIC_JourneyHome", AskMyAvatarGame.GetAudioCameraObject());
+                AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__GAME_MUSIC, AskMyAvatarGame.GetAudioCameraObject());
             }
 
             AskMyAvatarGame.mPlayField.SetPlayFieldStateReady();

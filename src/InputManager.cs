@@ -66,13 +66,13 @@ namespace AskMyAvatar
 			// show/hide frame rate counter
 			if ( KeyWasJustPressed(Keys.F3) )
 			{
-				this.AskMyAvatarGame.mcAudioManager.Play3DCue("OptionSelection", AskMyAvatarGame.GetAudioCameraObject());
+				this.AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_OptionSelection, AskMyAvatarGame.GetAudioCameraObject());
 				this.AskMyAvatarGame.ToggleFrameRateCounter();
 			}
 			// Turn the shadows on off
 			else if (KeyWasJustPressed(Keys.F4))
 			{
-				this.AskMyAvatarGame.mcAudioManager.Play3DCue("OptionSelection", AskMyAvatarGame.GetAudioCameraObject());
+				this.AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_OptionSelection, AskMyAvatarGame.GetAudioCameraObject());
 				this.AskMyAvatarGame.ToggleShadows();
 			}
 			

@@ -240,7 +240,7 @@ namespace AskMyAvatar
             // -------------------------------------
             if (pressStartCheck == true)
             {
-                AskMyAvatarGame.mcAudioManager.Play3DCue("PressStart", AskMyAvatarGame.GetAudioCameraObject());                
+                AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_PressStart, AskMyAvatarGame.GetAudioCameraObject());                
                 mWaitUntilAudioIsCompleteBeforeMovingOnToLoadGame = true;
             }
 

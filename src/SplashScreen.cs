@@ -130,7 +130,7 @@ namespace AskMyAvatar
             if (mContent_SplashScreen == null)
             {
                 mContent_SplashScreen = new Microsoft.Xna.Framework.Content.ContentManager(AskMyAvatarGame.Services);
-                mContent_SplashScreen.RootDirectory = "Content_SplashScreen";
+                mContent_SplashScreen.RootDirectory = AskMyAvatarGame.CONTENT_ROOT_DIRECTORY_FOR_SPLASHSCREEN;
             }
         }
 
