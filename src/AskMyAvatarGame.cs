@@ -496,7 +496,7 @@ namespace AskMyAvatar
         #endregion // Debug/Test Stuff
 
 
-        private int ResetOnFreshBoot_mCurrentVideoModeIdx = -1;
+        private int mCurrentVideoModeIdx = -1;
         public string mWhatsBeingLoaded;
 
 
@@ -1485,8 +1485,7 @@ namespace AskMyAvatar
             // Cache off the last gametime
             mLastGameTime = game_time;
 
-            TimeSpan time_span = game_time.ElapsedGameTime;
-            float gameTime = (float)time_span.TotalSeconds;
+            float elapsed_seconds = (float)game_time.ElapsedGameTime.TotalSeconds;
 
             #region HACK SYSTEM - Camera Change During Draw() calls it's Draw(), which thoroughly fucks up the viewport. Wait for only one update/draw instance before restoring the screen to only show our logo
             if ( mHACK_DoWait == true )
@@ -1685,7 +1684,7 @@ namespace AskMyAvatar
 			{
 				if (mGameState != Actions.GAMESTATE_GAME)
 				{
-					camera.Update(gameTime);
+					camera.Update(elapsed_seconds);
 				}
 			}
 
@@ -1776,11 +1775,11 @@ namespace AskMyAvatar
             {
                 mPlayField.Update(game_time);
             }
-            camera.Update(gameTime);
+            camera.Update(elapsed_seconds);
 
             if (mGlobalAssetsLoaded == true)
             {
-                UpdateParticles(gameTime);
+                UpdateParticles(elapsed_seconds);
             }
 
 
@@ -2179,10 +2178,10 @@ namespace AskMyAvatar
 
                     // Get the effect transform...
                     effect.World = mesh.World;
-                    Microsoft.Xna.Framework.Graphics.Effect baseematerfect = mesh.Effect;
-                    if ((baseematerfect as BaseMaterialEffect) != null)
+                    Microsoft.Xna.Framework.Graphics.Effect base_material_effect = mesh.Effect;
+                    if ((base_material_effect as BaseMaterialEffect) != null)
                     {
-                        effect.Parameters["BumpTexture"].SetValue((baseematerfect as BaseMaterialEffect).NormalMapTexture);
+                        effect.Parameters["BumpTexture"].SetValue((base_material_effect as BaseMaterialEffect).NormalMapTexture);
                     }
 
                     // Not needed for this as world transforms are constant, but usually an 

@@ -111,9 +111,9 @@ namespace AskMyAvatar
 
             float x = AskMyAvatarGame.gScreenSize_Width / 2.0f;
             float y = AskMyAvatarGame.gScreenSize_Height * PRESS_START_LOADING_MESSAGE_Y;
-            Vector2 text_siz = AskMyAvatarGame.mcFont_18.MeasureString(mLoadingText);
+            Vector2 text_size = AskMyAvatarGame.mcFont_18.MeasureString(mLoadingText);
             mLoadingText_ScreenPos  = new Vector2(x, y);
-            mLoadingText_ScreenPos.X = mLoadingText_ScreenPos.X - (text_siz.X / 2.0f);
+            mLoadingText_ScreenPos.X = mLoadingText_ScreenPos.X - (text_size.X / 2.0f);
 
         }
 
