@@ -2330,12 +2330,7 @@ namespace AskMyAvatar
 			
 			
             // Do managers
-            bool status = false;
-
-			if (LoadGame( game_time ) == true)
-			{
-				status = true;
-			}
+			LoadGame( game_time );
             mSkyboxManager.EnableSkyboxBasedOnCurrentTime(game_time);
 
 
@@ -2699,7 +2694,7 @@ namespace AskMyAvatar
 		{
             base.IsFixedTimeStep = true;
             mGraphics.SynchronizeWithVerticalRetrace = true;
-            base.TargetElapsedTime = System.TimeSpan.FromTicks((long)333333L);
+            base.TargetElapsedTime = System.TimeSpan.FromTicks(333333L);
         }
 
         public void UnlockFrameRate()

@@ -311,7 +311,7 @@ namespace AskMyAvatar
             {
                 player_1_start_y = (int)(0 + AskMyAvatarGame.gScreenSize_Height * LOADING_TEXT_POSITION_WHEN_NOT_FIRST_TIME_IN);
             }
-            Vector2 stringPosition = new Vector2( (float) player_1_start_x, (float) player_1_start_y);
+            Vector2 stringPosition = new Vector2( player_1_start_x, player_1_start_y);
             Vector2 stringWidth = mFontToUse.MeasureString( font_msg );
             stringPosition -= (stringWidth / 2.0f);
             stringPosition.Y = player_1_start_y;
