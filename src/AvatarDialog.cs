@@ -194,7 +194,7 @@ namespace AskMyAvatar
                 return;
             }
 
-            this.AskMyAvatarGame.mcAudioManager.Play3DCue("QuestionEnabled", this.AskMyAvatarGame.GetAudioCameraObject());
+            this.AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_QuestionEnabled, this.AskMyAvatarGame.GetAudioCameraObject());
 
             mAvatarDialogEnabled = true;
             mCurrentMessageText = message_text;
@@ -256,7 +256,7 @@ namespace AskMyAvatar
             if (this.AskMyAvatarGame.IsPauseMenuEnabled() ||
                 this.AskMyAvatarGame.IsStatsDialogEnabled())
             {
-                alpha_percentage = 130.0f;
+                alpha_percentage = Globals.BUTTON_DISABLED_TRANSPARENCY;
             }
 
             Color color = Color.White;
@@ -336,7 +336,7 @@ namespace AskMyAvatar
                 }
                 else
                 {
-                    this.AskMyAvatarGame.mcAudioManager.Play3DCue("YES_Button", this.AskMyAvatarGame.GetAudioCameraObject());
+                    this.AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_YES_Button, this.AskMyAvatarGame.GetAudioCameraObject());
                     quit_dialog = true;
                     enable_stats_dialog = true;
                     mQuestionManager.SetQuestionState(question_index, QuestionManager.eQuestionState.QUESTION_STATE__RESPONSE_YES);
@@ -351,7 +351,7 @@ namespace AskMyAvatar
                 }
                 else
                 {
-                    this.AskMyAvatarGame.mcAudioManager.Play3DCue("NO_Button", this.AskMyAvatarGame.GetAudioCameraObject());
+                    this.AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_NO_Button, this.AskMyAvatarGame.GetAudioCameraObject());
                     quit_dialog = true;
                     enable_stats_dialog = false;
                     mQuestionManager.SetQuestionState(question_index, QuestionManager.eQuestionState.QUESTION_STATE__RESPONSE_NO);

@@ -356,7 +356,7 @@ namespace AskMyAvatar
 						String question_str = "<NONE>";
 						if(mForceQuestionIndex != -1)
 							question_str = "'" + AskMyAvatarGame.mPlayField.mQuestionManager.GetQuestionFromIndex( mForceQuestionIndex, false ) + "'";
-						title_str = title_str + "< " + mForceQuestionIndex + " / " + 523 + " >\n\n" + question_str;
+						title_str = title_str + "< " + mForceQuestionIndex + " / " + Globals.MAX_QUESTIONS + " >\n\n" + question_str;
 					}
 				}
 
@@ -503,7 +503,7 @@ namespace AskMyAvatar
 				{
 					if(mCurrentDebugPage.mCurrentLine == OPTION__FORCE_QUESTION)
 					{
-						if(mForceQuestionIndex < 523)
+						if(mForceQuestionIndex < Globals.MAX_QUESTIONS)
 							mForceQuestionIndex++;
 					}
 				}

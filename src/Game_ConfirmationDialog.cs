@@ -429,7 +429,7 @@ namespace AskMyAvatar
                || AskMyAvatarGame.ButtonWasJustPressed(AskMyAvatarGame.mFeaturesInterface.mFeaturesInterface_Back.mButton)
                || AskMyAvatarGame.ButtonWasJustPressed(Buttons.Start))
             {
-                AskMyAvatarGame.mcAudioManager.Play3DCue("BackSelection", AskMyAvatarGame.GetAudioCameraObject());
+                AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_BackSelection, AskMyAvatarGame.GetAudioCameraObject());
                 Disable();
                 return;
             }
@@ -438,7 +438,7 @@ namespace AskMyAvatar
                      && AskMyAvatarGame.IsUsersInputRequest_DOWN())
             {
                 //--------------------------------------------------------------
-                AskMyAvatarGame.mcAudioManager.Play3DCue("OptionNavigation", AskMyAvatarGame.GetAudioCameraObject());
+                AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_OptionNavigation, AskMyAvatarGame.GetAudioCameraObject());
                 //--------------------------------------------------------------
                 if (mCurrentConfirmationDialogLineSelected < (mTotalNumLinesForConfirmationDialog - 1))
                 {
@@ -454,7 +454,7 @@ namespace AskMyAvatar
                      && AskMyAvatarGame.IsUsersInputRequest_UP())
             {
                 //--------------------------------------------------------------
-                AskMyAvatarGame.mcAudioManager.Play3DCue("OptionNavigation", AskMyAvatarGame.GetAudioCameraObject());
+                AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_OptionNavigation, AskMyAvatarGame.GetAudioCameraObject());
                 //--------------------------------------------------------------
                 if (mCurrentConfirmationDialogLineSelected > 0)
                 {
@@ -481,7 +481,7 @@ namespace AskMyAvatar
                 if (mCurrentConfirmationDialogLineSelected == 0)
                 {
                     //--------------------------------------------------------------
-                    AskMyAvatarGame.mcAudioManager.Play3DCue("BackSelection", AskMyAvatarGame.GetAudioCameraObject());
+                    AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_BackSelection, AskMyAvatarGame.GetAudioCameraObject());
                     //----------------------------
                     switch (mConfirmationDialogOptionRequest)
                     {
@@ -506,7 +506,7 @@ namespace AskMyAvatar
                 if (mCurrentConfirmationDialogLineSelected == 1)
                 {
                     //--------------------------------------------------------------
-                    AskMyAvatarGame.mcAudioManager.Play3DCue("OptionSelection", AskMyAvatarGame.GetAudioCameraObject());
+                    AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_OptionSelection, AskMyAvatarGame.GetAudioCameraObject());
                     //----------------------------
                     switch (mConfirmationDialogOptionRequest)
                     {

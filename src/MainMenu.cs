@@ -371,7 +371,7 @@ namespace AskMyAvatar
                 bool is_music_playing = false;
                 if (AskMyAvatarGame.IsUsersInputRequest_ANY_BUTTON() || is_music_playing)
                 {
-                    AskMyAvatarGame.mcAudioManager.Play3DCue("OptionSelection", AskMyAvatarGame.GetAudioCameraObject());
+                    AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_OptionSelection, AskMyAvatarGame.GetAudioCameraObject());
                     mInitialButtonPressedOnCleanMenu = true;
 
                     AskMyAvatarGame.FlushKeyboardAndController();
@@ -388,7 +388,7 @@ namespace AskMyAvatar
                 if (AskMyAvatarGame.IsFadeToBlackSystemActive())
                     return;
 
-                AskMyAvatarGame.mcAudioManager.Play3DCue("BackSelection", AskMyAvatarGame.GetAudioCameraObject());
+                AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_BackSelection, AskMyAvatarGame.GetAudioCameraObject());
 
                 AskMyAvatarGame.SaveGameOptions();
 
@@ -400,7 +400,7 @@ namespace AskMyAvatar
             {
                 if (mCurrentFullMenuLineSelected < mTotalNumLines_FullMenu - 1)
                 {
-                    AskMyAvatarGame.mcAudioManager.Play3DCue("OptionNavigation", AskMyAvatarGame.GetAudioCameraObject());
+                    AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_OptionNavigation, AskMyAvatarGame.GetAudioCameraObject());
                     mCurrentFullMenuLineSelected++;
                 }
             }
@@ -408,7 +408,7 @@ namespace AskMyAvatar
             {
                 if (mCurrentFullMenuLineSelected > 0)
                 {
-                    AskMyAvatarGame.mcAudioManager.Play3DCue("OptionNavigation", AskMyAvatarGame.GetAudioCameraObject());
+                    AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_OptionNavigation, AskMyAvatarGame.GetAudioCameraObject());
 
                     mCurrentFullMenuLineSelected--;
                 }
@@ -430,13 +430,13 @@ namespace AskMyAvatar
                 }
                 else if (current_selection == (int)DisplayedMenuOptions.MENU_SUBMENU_HIGHSCORES)
                 {
-                    AskMyAvatarGame.mcAudioManager.Play3DCue("OptionSelection", AskMyAvatarGame.GetAudioCameraObject());
+                    AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_OptionSelection, AskMyAvatarGame.GetAudioCameraObject());
                     mState = Actions.MENU_SUBMENU_SCOREBOARDS;
                     mScoreboards.Reset();
                 }
                 else if (current_selection == 5)
                 {
-                    AskMyAvatarGame.mcAudioManager.Play3DCue("OptionSelection", AskMyAvatarGame.GetAudioCameraObject());
+                    AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_OptionSelection, AskMyAvatarGame.GetAudioCameraObject());
 
                     AskMyAvatarGame.AskIfUserWantsToQuitGame();
                 }

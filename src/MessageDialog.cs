@@ -214,7 +214,7 @@ namespace AskMyAvatar
             float transparency = 255;
             if (this.AskMyAvatarGame.IsPauseMenuEnabled())
             {
-                transparency = 130;
+                transparency = Globals.BUTTON_DISABLED_TRANSPARENCY;
             }
 
             Color use_color_text = Color.White;
@@ -290,7 +290,7 @@ namespace AskMyAvatar
                 this.AskMyAvatarGame.KeyWasJustPressed(this.AskMyAvatarGame.mFeaturesInterface.mFeaturesInterface_Back.mKey) ||
                 this.AskMyAvatarGame.ButtonWasJustPressed(this.AskMyAvatarGame.mFeaturesInterface.mFeaturesInterface_Back.mButton))
             {
-                this.AskMyAvatarGame.mcAudioManager.Play3DCue("BackSelection", this.AskMyAvatarGame.GetAudioCameraObject());
+                this.AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_BackSelection, this.AskMyAvatarGame.GetAudioCameraObject());
                 this.AskMyAvatarGame.DisableMessageDialog(game_time);
             }
         }

@@ -272,13 +272,13 @@ namespace AskMyAvatar
             }
             else
             {
-                AskMyAvatarGame.mcAudioManager.Play3DCue("PauseDisabled", AskMyAvatarGame.GetAudioCameraObject());
+                AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_PauseDisabled, AskMyAvatarGame.GetAudioCameraObject());
                 Disable(game_time);
             }
 
             if (mPauseMenuEnabled)
             {
-                if (AskMyAvatarGame.mcAudioManager.IsPlaying("PauseEnabled") == false)
+                if (AskMyAvatarGame.mcAudioManager.IsPlaying(AskMyAvatarGame.AUDIO_STRING__SND_PauseEnabled) == false)
                 {
                     if (mFirstTimeIn)
                     {
@@ -287,7 +287,7 @@ namespace AskMyAvatar
                     }
                     else
                     {
-                        AskMyAvatarGame.mcAudioManager.Play3DCue("PauseEnabled", AskMyAvatarGame.GetAudioCameraObject());
+                        AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_PauseEnabled, AskMyAvatarGame.GetAudioCameraObject());
                     }
                 }
 
@@ -322,7 +322,7 @@ namespace AskMyAvatar
         {
             float alpha_fade = 255.0f;
             if (AskMyAvatarGame.IsConfirmationDialogEnabled())
-                alpha_fade = 130.0f;
+                alpha_fade = Globals.BUTTON_DISABLED_TRANSPARENCY;
             Color white = Color.White;
             white.A = (byte)alpha_fade;
             Color black = Color.Black;
@@ -432,7 +432,7 @@ namespace AskMyAvatar
             }
             else if (!AskMyAvatarGame.IsLeftStickInDeadZone() && AskMyAvatarGame.IsUsersInputRequest_DOWN())
             {
-                AskMyAvatarGame.mcAudioManager.Play3DCue("OptionNavigation", AskMyAvatarGame.GetAudioCameraObject());
+                AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_OptionNavigation, AskMyAvatarGame.GetAudioCameraObject());
 
                 if (mCurrentPauseMenuLineSelected < (mTotalNumLinesForPauseMenu - 1))
                     mCurrentPauseMenuLineSelected++;
@@ -442,7 +442,7 @@ namespace AskMyAvatar
             }
             else if (!AskMyAvatarGame.IsLeftStickInDeadZone() && AskMyAvatarGame.IsUsersInputRequest_UP())
             {
-                AskMyAvatarGame.mcAudioManager.Play3DCue("OptionNavigation", AskMyAvatarGame.GetAudioCameraObject());
+                AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_OptionNavigation, AskMyAvatarGame.GetAudioCameraObject());
 
                 if (mCurrentPauseMenuLineSelected > 0)
                     mCurrentPauseMenuLineSelected--;
@@ -457,17 +457,17 @@ namespace AskMyAvatar
                 //let's determine what the user selected
                 if (mCurrentPauseMenuLineSelected == 0)
                 {
-                    AskMyAvatarGame.mcAudioManager.Play3DCue("OptionSelection", AskMyAvatarGame.GetAudioCameraObject());
+                    AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_OptionSelection, AskMyAvatarGame.GetAudioCameraObject());
                     Toggle(game_time);
                 }
                 else if (mCurrentPauseMenuLineSelected == 1)
                 {
-                    AskMyAvatarGame.mcAudioManager.Play3DCue("OptionSelection", AskMyAvatarGame.GetAudioCameraObject());
+                    AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_OptionSelection, AskMyAvatarGame.GetAudioCameraObject());
                     AskMyAvatarGame.AskIfUserWantsToStartOver();
                 }
                 else if (mCurrentPauseMenuLineSelected == 2)
                 {
-                    AskMyAvatarGame.mcAudioManager.Play3DCue("OptionSelection", AskMyAvatarGame.GetAudioCameraObject());
+                    AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_OptionSelection, AskMyAvatarGame.GetAudioCameraObject());
 
                     AskMyAvatarGame.mGameTransitioners.TransitionFromGameToPressStartScreen(game_time);
 
@@ -503,7 +503,7 @@ namespace AskMyAvatar
                 //if the user is in trial mode, and the option to allow him to buy the game is available, let's give him that option
                 else if ((mCurrentPauseMenuLineSelected == 3) && (AskMyAvatarGame.IsTrialMode() == true) && (AskMyAvatarGame.CanUserBuyGame() == true))
                 {
-                    AskMyAvatarGame.mcAudioManager.Play3DCue("OptionSelection", AskMyAvatarGame.GetAudioCameraObject());
+                    AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_OptionSelection, AskMyAvatarGame.GetAudioCameraObject());
                     mCurrentPauseMenuLineSelected = 0;
                     AskMyAvatarGame.BuyGame();
                 }
@@ -516,7 +516,7 @@ namespace AskMyAvatar
                 if (AskMyAvatarGame.KeyWasJustPressed(Keys.Tab)
                     || ((AskMyAvatarGame.ButtonWasJustPressed(Buttons.LeftShoulder)) && (AskMyAvatarGame.ButtonWasJustPressed(Buttons.RightShoulder))))
                 {
-                    AskMyAvatarGame.mcAudioManager.Play3DCue("OptionSelection", AskMyAvatarGame.GetAudioCameraObject());
+                    AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_OptionSelection, AskMyAvatarGame.GetAudioCameraObject());
                     //scoreboard features
                     mDEBUG_ScoreboardsEnabled = true;
                     AskMyAvatarGame.mMainMenu.mScoreboards.Reset();

@@ -37,8 +37,8 @@ namespace AskMyAvatar
         }
         #endregion
         private AskMyAvatarGame askmyavatar_game;
-        public List<tQuestionsInfo> mQuestions = new List<tQuestionsInfo>(523);
-        public List<int> mQuestionsAvailable = new List<int>(523);
+        public List<tQuestionsInfo> mQuestions = new List<tQuestionsInfo>(Globals.MAX_QUESTIONS);
+        public List<int> mQuestionsAvailable = new List<int>(Globals.MAX_QUESTIONS);
 
         public const string QUESTIONS_FOLDER_NAME = "Questions";
         private const string QUESTIONS_FILE_NAME = "default_questions.txt";
@@ -63,7 +63,7 @@ namespace AskMyAvatar
         public void Initialize(AskMyAvatarGame askmyavatar)
         {
             this.AskMyAvatarGame = askmyavatar;
-            DEFINITIONS_FULL_PATH = Path.Combine(AppContext.BaseDirectory, "Content", "Questions", QUESTIONS_FILE_NAME);
+            DEFINITIONS_FULL_PATH = Path.Combine(AppContext.BaseDirectory, AskMyAvatarGame.CONTENT_ROOT_DIRECTORY, QUESTIONS_FOLDER_NAME, QUESTIONS_FILE_NAME);
             mNoMoreQuestionsToView = false;
             mVirtualKeyboardEntryResult = null;
             mTextEntryComplete = false;
@@ -119,7 +119,7 @@ namespace AskMyAvatar
             AvatarManagerBase.tAvatarInfo temp_avatar_info = this.AskMyAvatarGame.mAvatarManager.mAvatars[avatar_index];
 
             int question_index = temp_avatar_info.mQuestionIndex;
-            temp_avatar_info.mTimeUntilMessageDisplay = TimeSpan.FromSeconds(30);
+            temp_avatar_info.mTimeUntilMessageDisplay = TimeSpan.FromSeconds(Globals.NUM_SECONDS_UNTIL_AVATAR_CAN_DISPLAY_MESSAGE_AGAIN);
             temp_avatar_info.mTimeForNewMessageTimer = TimeSpan.Zero;
             this.AskMyAvatarGame.mAvatarManager.mAvatars[avatar_index] = temp_avatar_info;
 
@@ -174,7 +174,7 @@ namespace AskMyAvatar
                 case 100:
                 case 250:
                 case 500:
-                    this.AskMyAvatarGame.mcAudioManager.Play3DCue("MilestoneAchieved", this.AskMyAvatarGame.GetAudioCameraObject());
+                    this.AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_MilestoneAchieved, this.AskMyAvatarGame.GetAudioCameraObject());
                     this.AskMyAvatarGame.EnableMessageDialog("You've answered\n" + num_questions_answered + " questions!", "CONGRATS!");
                     this.AskMyAvatarGame.mAvatarDialog.mQuestionsAnswered = 0; // set this to 0 so that our scores get saved next time
                     this.AskMyAvatarGame.SaveScore();
@@ -206,7 +206,7 @@ namespace AskMyAvatar
             question_text_line = intro + mQuestions[question_index].mMessage;
             try
             {
-                question_text_line = WordWrapper.WordWrap(question_text_line, 450, this.AskMyAvatarGame.mAvatarDialog.mMessageFont);
+                question_text_line = WordWrapper.WordWrap(question_text_line, Globals.MAX_WITDH_FOR_WORD_WRAPPING, this.AskMyAvatarGame.mAvatarDialog.mMessageFont);
             }
             catch
             {

@@ -387,7 +387,7 @@ namespace AskMyAvatar
 
             if (AskMyAvatarGame.IsPauseMenuEnabled())
             {
-                dialog_transparency = 130.0f;
+                dialog_transparency = Globals.BUTTON_DISABLED_TRANSPARENCY;
             }
 
 
@@ -650,7 +650,7 @@ namespace AskMyAvatar
             if (AskMyAvatarGame.KeyWasJustPressed(AskMyAvatarGame.mFeaturesInterface.mFeaturesInterface_Continue.mKey) ||
                 AskMyAvatarGame.ButtonWasJustPressed(AskMyAvatarGame.mFeaturesInterface.mFeaturesInterface_Continue.mButton))
             {
-                AskMyAvatarGame.mcAudioManager.Play3DCue("BackSelection", AskMyAvatarGame.GetAudioCameraObject());
+                AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_BackSelection, AskMyAvatarGame.GetAudioCameraObject());
 
                 mQuestionManager.SetQuestionToDone(mAvatarIndex, game_time);
                 AskMyAvatarGame.mAvatarManager.mAvatarAnimator.PlayRandomResponse(mAvatarIndex);
@@ -663,7 +663,7 @@ namespace AskMyAvatar
 
                 if (AskMyAvatarGame.IsTrialMode() && AskMyAvatarGame.CanUserBuyGame())
                 {
-                    AskMyAvatarGame.mcAudioManager.Play3DCue("OptionSelection", AskMyAvatarGame.GetAudioCameraObject());
+                    AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_OptionSelection, AskMyAvatarGame.GetAudioCameraObject());
 
                     mQuestionManager.SetQuestionToDone(mAvatarIndex, game_time);
                     AskMyAvatarGame.mAvatarManager.mAvatarAnimator.PlayRandomResponse(mAvatarIndex);
