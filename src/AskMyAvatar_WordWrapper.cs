@@ -16,8 +16,8 @@ namespace AskMyAvatar
             }
 
             string finished_line = "";
-            int i = -1;
-            int j = -1;
+            int last_space_in_line = -1;
+            int last_space_in_text = -1;
             int count = -1;
 
             string result = "";
@@ -31,32 +31,32 @@ namespace AskMyAvatar
 
                 if (finished_line[count] == ' ')
                 {
-                    i = count;
+                    last_space_in_line = count;
                 }
                 if (text[k] == ' ')
                 {
-                    j = k;
+                    last_space_in_text = k;
                 }
 
                 if ((int)font.MeasureString(finished_line).X > max_width)
                 {
                     //If it cannot find a space, just leave it intact
-                    if (i != -1)
+                    if (last_space_in_line != -1)
                     {
-                        finished_line = finished_line.Remove(i, finished_line.Length - i);
+                        finished_line = finished_line.Remove(last_space_in_line, finished_line.Length - last_space_in_line);
                     }
 
                     finished_line += NEW_LINE;
                     result += finished_line;
 
-                    if (i != -1)
+                    if (last_space_in_line != -1)
                     {
-                        k = j;
+                        k = last_space_in_text;
                     }
 
                     finished_line = "";
 
-                    i = -1;
+                    last_space_in_line = -1;
                     count = -1;
 
                 }

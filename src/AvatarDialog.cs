@@ -324,7 +324,7 @@ namespace AskMyAvatar
         private void ProcessInput_ForMessage(GameTime game_time)
         {
             bool quit_dialog = false;
-            bool enable_stats_dialog = false;
+            bool player_responded_yes = false;
 
             int question_index = this.AskMyAvatarGame.mAvatarManager.mAvatars[mAvatarIndex].mQuestionIndex;
             if (this.AskMyAvatarGame.KeyWasJustPressed(this.AskMyAvatarGame.mFeaturesInterface.mFeaturesInterface_Yes.mKey) ||
@@ -338,7 +338,7 @@ namespace AskMyAvatar
                 {
                     this.AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_YES_Button, this.AskMyAvatarGame.GetAudioCameraObject());
                     quit_dialog = true;
-                    enable_stats_dialog = true;
+                    player_responded_yes = true;
                     mQuestionManager.SetQuestionState(question_index, QuestionManager.eQuestionState.QUESTION_STATE__RESPONSE_YES);
                 }
             }
@@ -353,7 +353,7 @@ namespace AskMyAvatar
                 {
                     this.AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_NO_Button, this.AskMyAvatarGame.GetAudioCameraObject());
                     quit_dialog = true;
-                    enable_stats_dialog = false;
+                    player_responded_yes = false;
                     mQuestionManager.SetQuestionState(question_index, QuestionManager.eQuestionState.QUESTION_STATE__RESPONSE_NO);
                 }
             }
@@ -374,7 +374,7 @@ namespace AskMyAvatar
                     this.AskMyAvatarGame.SetGameNeedsToSaveScores(true);
                 }
 
-                this.AskMyAvatarGame.EnableStatsDialog(mAvatarIndex, enable_stats_dialog);
+                this.AskMyAvatarGame.EnableStatsDialog(mAvatarIndex, player_responded_yes);
             }
         }
 

@@ -31,7 +31,7 @@ namespace AskMyAvatar
         //----------------------------
         private AskMyAvatarGame askmyavatar_game;
         //----------------------------
-        private PlayField mArcadeRoom;
+        private PlayField mPlayField;
 
 
         //----------------------------
@@ -61,12 +61,12 @@ namespace AskMyAvatar
         //
         //======================================================================
         public void Initialize( AskMyAvatarGame askmyavatar, 
-                                PlayField arcade_room)
+                                PlayField play_field)
         {
             //--------------------------------------------------------------
             this.AskMyAvatarGame   = askmyavatar;
             //----------------------------
-            mArcadeRoom    = arcade_room;
+            mPlayField    = play_field;
             //--------------------------------------------------------------
 
             //--------------------------------------------------------------

@@ -497,10 +497,10 @@ namespace AskMyAvatar
                 pos++;
             }
 
-            string[] ppsd_instances = compressed_questions_info.Replace("\r", "").Split('\n');
+            string[] compressed_lines = compressed_questions_info.Replace("\r", "").Split('\n');
             for (int total_line_entries_index = 0; total_line_entries_index < num_items; total_line_entries_index++)
             {
-                string state = ppsd_instances[total_line_entries_index][0].ToString();
+                string state = compressed_lines[total_line_entries_index][0].ToString();
                 int value = int.Parse(state);
                 if (value != (int)QuestionManager.eQuestionState.QUESTION_STATE__NOT_DISPLAYED &&
                     value != (int)QuestionManager.eQuestionState.QUESTION_STATE__DISPLAYED &&
@@ -510,7 +510,7 @@ namespace AskMyAvatar
                     state = ((int)QuestionManager.eQuestionState.QUESTION_STATE__NOT_DISPLAYED).ToString();
                 }
 
-                string string_num_entries = ppsd_instances[total_line_entries_index];
+                string string_num_entries = compressed_lines[total_line_entries_index];
                 string_num_entries = string_num_entries.Remove(0, 1);
                 int num_items_to_put_in_list = int.Parse(string_num_entries);
                 for (int num_items_index = 0; num_items_index < num_items_to_put_in_list; num_items_index++)

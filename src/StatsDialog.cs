@@ -678,8 +678,8 @@ namespace AskMyAvatar
         private void BuildStats()
         {
             int avatar_question_index = AskMyAvatarGame.mAvatarManager.mAvatars[mAvatarIndex].mQuestionIndex;
-            QuestionManager.eQuestionState respones = mQuestionManager.mQuestions[avatar_question_index].mState;
-            mNumberOfPeopleWithTheSameResponse = AskMyAvatarGame.GetPercentageOfSameResponses(avatar_question_index, respones, out mNumberOfPeopleWhoRespondedToThisQuestion, out mNumberOfFriendsWhoRespondedTheSame);
+            QuestionManager.eQuestionState response = mQuestionManager.mQuestions[avatar_question_index].mState;
+            mNumberOfPeopleWithTheSameResponse = AskMyAvatarGame.GetPercentageOfSameResponses(avatar_question_index, response, out mNumberOfPeopleWhoRespondedToThisQuestion, out mNumberOfFriendsWhoRespondedTheSame);
 
 
             float yes_percent = 0.0f;
@@ -702,12 +702,12 @@ namespace AskMyAvatar
                 no_percent = 0.0f;
             }
 
-            if (respones == QuestionManager.eQuestionState.QUESTION_STATE__RESPONSE_YES)
+            if (response == QuestionManager.eQuestionState.QUESTION_STATE__RESPONSE_YES)
             {
                 mYesPercentage = yes_percent;
                 mNoPercentage = no_percent;
             }
-            else if (respones == QuestionManager.eQuestionState.QUESTION_STATE__RESPONSE_NO)
+            else if (response == QuestionManager.eQuestionState.QUESTION_STATE__RESPONSE_NO)
             {
                 mYesPercentage = no_percent;
                 mNoPercentage = yes_percent;
