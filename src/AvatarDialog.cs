@@ -170,7 +170,7 @@ namespace AskMyAvatar
             mAnimatedText.mTimer -= game_time.ElapsedGameTime;
             if (mAnimatedText.mTimer < TimeSpan.Zero)
             {
-                mAnimatedText.mTimer = TimeSpan.FromMilliseconds((double)tAnimatedTextInfo.ANIMATION_DELAY_SPEED);
+                mAnimatedText.mTimer = TimeSpan.FromMilliseconds(tAnimatedTextInfo.ANIMATION_DELAY_SPEED);
 
                 mAnimatedText.mCharacterCount++;
                 if (mAnimatedText.mCharacterCount > mCurrentMessageText.Length)
@@ -206,7 +206,7 @@ namespace AskMyAvatar
 
             mAvatarIndex = avatar_index;
 
-            mProcessInputTimer = TimeSpan.FromMilliseconds((double)PROCESS_INPUT_TIME_BLOCKAGE);
+            mProcessInputTimer = TimeSpan.FromMilliseconds(PROCESS_INPUT_TIME_BLOCKAGE);
 
             mNumLinesInMessage = mCurrentMessageText.Split('\n').Length;
             if (mNumLinesInMessage == 1)
@@ -278,7 +278,7 @@ namespace AskMyAvatar
             {
                 string avatar_name = this.AskMyAvatarGame.mAvatarManager.mAvatars[mAvatarIndex].mSunburnsAvatarObject.Name;
                 this.AskMyAvatarGame.DrawStringWithShadow(sprite_batch, this.AskMyAvatarGame.mcFont_18, avatar_name,
-                    new Vector2((float)display_x_position, (float)display_y_position), text_color);
+                    new Vector2(display_x_position, display_y_position), text_color);
             }
             catch { }
 
@@ -288,7 +288,7 @@ namespace AskMyAvatar
             {
                 string message_text = mCurrentMessageText.Substring(0, mAnimatedText.mCharacterCount);
                 this.AskMyAvatarGame.DrawStringWithShadow(sprite_batch, mMessageFont, message_text,
-                    new Vector2((float)display_x_position, (float)display_y_position), text_color);
+                    new Vector2(display_x_position, display_y_position), text_color);
             }
             catch { }
 
@@ -360,7 +360,7 @@ namespace AskMyAvatar
 
             if (quit_dialog)
             {
-                mProcessInputTimer = TimeSpan.FromMilliseconds((double)PROCESS_INPUT_TIME_BLOCKAGE);
+                mProcessInputTimer = TimeSpan.FromMilliseconds(PROCESS_INPUT_TIME_BLOCKAGE);
 
                 this.AskMyAvatarGame.AddScoreToList();
                 mQuestionsAnswered++;

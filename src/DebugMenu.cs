@@ -290,7 +290,7 @@ namespace AskMyAvatar
 			int y_pos = START_Y_POS;
 
 			// Draw big transparent box in the background that overlaps everything that draws after it
-			float pos_x = (float)x_pos - 30.0f;
+			float pos_x = x_pos - 30.0f;
 			float pos_y = 30.0f;
 			Color color = new Color( (byte)255, (byte)255, (byte)255, BACKGROUND_TRANSPARENCY );
 			sprite_batch.Draw( mFadeToBlackTexture, new Vector2( pos_x, pos_y ), null, color, 0.0f, new Vector2( 0, 0 ), BACKGROUND_SCALE, SpriteEffects.None, 0.0f );
@@ -332,7 +332,7 @@ namespace AskMyAvatar
 				title_str = "------ QUESTIONS ------";
 			}
 
-			Vector2 title_pos = new Vector2( (float)x_pos, (float)(y_pos - 35));
+			Vector2 title_pos = new Vector2( x_pos, y_pos - 35);
 			this.AskMyAvatarGame.DrawStringWithShadow( sprite_batch, this.AskMyAvatarGame.mcFont_18, title_str, title_pos, Color.White );
 
 

@@ -227,7 +227,7 @@ namespace AskMyAvatar
 
 
             //--------------------------------------------------------------
-            Vector2 stringPosition = new Vector2 ((float)tempPosX, (float)tempPosY);
+            Vector2 stringPosition = new Vector2 (tempPosX, tempPosY);
             //--------------------------------------------------------------
             AskMyAvatarGame.DrawStringWithShadow(sprite_batch, 
                                    AskMyAvatarGame.mcFont_12, tempOnlineMessageString,
@@ -255,8 +255,7 @@ namespace AskMyAvatar
                 tempOnlineMessageString += "\nSync Manager: " + tempSync;
 
                 //--------------------------------------------------------------
-                string temp = AskMyAvatarGame.GetServerName();
-                tempOnlineMessageString += "\nConnected To: " + temp;
+                tempOnlineMessageString += "\nConnected To: " + AskMyAvatarGame.GetServerName();
 
 
                 //--------------------------------------------------------------
@@ -274,7 +273,7 @@ namespace AskMyAvatar
 
 
                 //--------------------------------------------------------------
-                stringPosition = new Vector2 ((float)tempPosX, (float)tempPosY);
+                stringPosition = new Vector2 (tempPosX, tempPosY);
                 //--------------------------------------------------------------
                 AskMyAvatarGame.DrawStringWithShadow(sprite_batch, 
                                        AskMyAvatarGame.mcFont_12, tempOnlineMessageString,
