@@ -22,7 +22,7 @@ namespace AskMyAvatar
         // Don't forget to declare the enum in AvatarAnimatorBase.cs and sync up the correct index !!!	
         public void LoadAllAnimations()
         {
-            mAnimationPool = new AvatarAnimatorBase.tAnimationPoolInfo[22];	// nust sync up with the number of animation types
+            mAnimationPool = new AvatarAnimatorBase.tAnimationPoolInfo[(int)AnimationType.MAX_UNIQUE_AVATAR_ANIMATION_TYPES];	// nust sync up with the number of animation types
 
             LoadAnimation(AnimationType.Stand_3, AvatarAnimationPreset.Stand3, 1, true);
             LoadAnimation(AnimationType.Stand_4, AvatarAnimationPreset.Stand4, 1, true);

@@ -38,7 +38,7 @@ namespace AskMyAvatar
         public void Initialize(AskMyAvatarGame askmyavatar, AvatarManagerBase avatar_manager)
         {
             base.Initialize(askmyavatar, avatar_manager);
-            NAMES_FULL_PATH = Path.Combine(AppContext.BaseDirectory, "Content", NAMES_FOLDER_NAME, NAMES_FILE_NAME);
+            NAMES_FULL_PATH = Path.Combine(AppContext.BaseDirectory, AskMyAvatarGame.CONTENT_ROOT_DIRECTORY, NAMES_FOLDER_NAME, NAMES_FILE_NAME);
 
             Reset();
         }
@@ -142,7 +142,7 @@ namespace AskMyAvatar
 
             bool success = true;
 
-            if (mAvatarManagerBase.mAvatars.Count >= 40)
+            if (mAvatarManagerBase.mAvatars.Count >= Globals.MAX_AVATARS)
                 success = false;
 
             // Load Avatar
@@ -178,7 +178,7 @@ namespace AskMyAvatar
         //*************************************************************************************
         public void LoadAllAvatars()
         {
-            if (mAvatarManagerBase.mAvatars.Count == 40)
+            if (mAvatarManagerBase.mAvatars.Count == Globals.MAX_AVATARS)
             {
                 mAvatarLoadingState = eAvatarLoadingState.AVATAR_LOADING_STATE__DONE;
                 mAvatarsHaveBeenLoaded = true;
@@ -339,7 +339,7 @@ namespace AskMyAvatar
             Vector3 pos = new Vector3(0.0f, 0.0f, 0.0f);
             float rotate_y = 0.0f;
 
-            if (mAvatarManagerBase.mAvatars.Count < 40)
+            if (mAvatarManagerBase.mAvatars.Count < Globals.MAX_AVATARS)
             {
                 LoadAvatar(mAvatarManagerBase.mAvatars.Count, avatar_description, pos, rotate_y, avatars_name);
             }

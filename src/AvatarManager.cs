@@ -247,7 +247,7 @@ namespace AskMyAvatar
         #endregion
 
         #region Update, Draw
-        public List<tAvatarInfo> mAvatars = new List<tAvatarInfo>(40);
+        public List<tAvatarInfo> mAvatars = new List<tAvatarInfo>(Globals.MAX_AVATARS);
       
         
         public int mSignedInPlayerIndex = INVALID_AVATAR_INDEX;
@@ -337,7 +337,7 @@ namespace AskMyAvatar
                     }
                     Vector3 avatar_pos = mAvatars[i].mPosition;
                     float distance = Vector3.Distance(player_pos, avatar_pos);
-                    if (distance < 13)
+                    if (distance < Globals.AVATAR_DISTANCE_TO_PLAYER_TO_ENABLE_SHADOWS)
                     {
                         num_rendered++;
                         mAvatars[i].mSunburnsAvatarObject.Visibility = ObjectVisibility.RenderedAndCastShadows;

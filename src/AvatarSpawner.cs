@@ -47,35 +47,35 @@ namespace AskMyAvatar
             mCurrentQuadrantForSpawning = 0;
 
             // Establish the spawning bounds:
-            WORLD_BOUNDS__HEIGHT = Math.Abs(-57.0f-(-10.0f));
-            WORLD_BOUNDS__WIDTH = 68.0f-11.0f;
+            WORLD_BOUNDS__HEIGHT = Math.Abs(Globals.WORLD_BOUNDS__TOP-Globals.WORLD_BOUNDS__BOTTOM);
+            WORLD_BOUNDS__WIDTH = Globals.WORLD_BOUNDS__RIGHT-Globals.WORLD_BOUNDS__LEFT;
 
             MAX_QUADRANT_HEIGHT = (WORLD_BOUNDS__HEIGHT/2) - 5.0f;
             MAX_QUADRANT_WIDTH = (WORLD_BOUNDS__WIDTH/2) - 5.0f;
 
             // Top-Left Quadrant
-            mTopLeftQuadrant.mLeft = 11.0f;
-            mTopLeftQuadrant.mTop = -57.0f;
-            mTopLeftQuadrant.mRight = 11.0f + MAX_QUADRANT_WIDTH;
-            mTopLeftQuadrant.mBottom = -57.0f + MAX_QUADRANT_HEIGHT;
+            mTopLeftQuadrant.mLeft = Globals.WORLD_BOUNDS__LEFT;
+            mTopLeftQuadrant.mTop = Globals.WORLD_BOUNDS__TOP;
+            mTopLeftQuadrant.mRight = Globals.WORLD_BOUNDS__LEFT + MAX_QUADRANT_WIDTH;
+            mTopLeftQuadrant.mBottom = Globals.WORLD_BOUNDS__TOP + MAX_QUADRANT_HEIGHT;
 
             // Top-Right Quadrant
-            mTopRightQuadrant.mLeft = 68.0f - MAX_QUADRANT_WIDTH;
-            mTopRightQuadrant.mTop = -57.0f;
-            mTopRightQuadrant.mRight = 68.0f;
-            mTopRightQuadrant.mBottom = -57.0f + MAX_QUADRANT_HEIGHT;
+            mTopRightQuadrant.mLeft = Globals.WORLD_BOUNDS__RIGHT - MAX_QUADRANT_WIDTH;
+            mTopRightQuadrant.mTop = Globals.WORLD_BOUNDS__TOP;
+            mTopRightQuadrant.mRight = Globals.WORLD_BOUNDS__RIGHT;
+            mTopRightQuadrant.mBottom = Globals.WORLD_BOUNDS__TOP + MAX_QUADRANT_HEIGHT;
 
             // Bottom-Right Quadrant
-            mBottomRightQuadrant.mLeft = 68.0f - MAX_QUADRANT_WIDTH;
-            mBottomRightQuadrant.mTop = -10.0f - MAX_QUADRANT_HEIGHT;
-            mBottomRightQuadrant.mRight = 68.0f;
-            mBottomRightQuadrant.mBottom = -10.0f;
+            mBottomRightQuadrant.mLeft = Globals.WORLD_BOUNDS__RIGHT - MAX_QUADRANT_WIDTH;
+            mBottomRightQuadrant.mTop = Globals.WORLD_BOUNDS__BOTTOM - MAX_QUADRANT_HEIGHT;
+            mBottomRightQuadrant.mRight = Globals.WORLD_BOUNDS__RIGHT;
+            mBottomRightQuadrant.mBottom = Globals.WORLD_BOUNDS__BOTTOM;
 
             // Bottom-Left Quadrant
-            mBottomLeftQuadrant.mLeft = 11.0f;
-            mBottomLeftQuadrant.mTop = -10.0f - MAX_QUADRANT_HEIGHT;
-            mBottomLeftQuadrant.mRight = 11.0f + MAX_QUADRANT_WIDTH;
-            mBottomLeftQuadrant.mBottom = -10.0f;
+            mBottomLeftQuadrant.mLeft = Globals.WORLD_BOUNDS__LEFT;
+            mBottomLeftQuadrant.mTop = Globals.WORLD_BOUNDS__BOTTOM - MAX_QUADRANT_HEIGHT;
+            mBottomLeftQuadrant.mRight = Globals.WORLD_BOUNDS__LEFT + MAX_QUADRANT_WIDTH;
+            mBottomLeftQuadrant.mBottom = Globals.WORLD_BOUNDS__BOTTOM;
 
         }
 
@@ -195,8 +195,8 @@ namespace AskMyAvatar
 
                 // During Spawning, I determined an Avatar was on top of the Lab Container without detecting it in the above tests.
                 // We'll add an additional test by simply clamping the XZ plane Absolutely:
-                if (newpos.X < 11.0f || newpos.X > 68.0f
-                    || newpos.Z < -57.0f || newpos.Z > -10.0f)
+                if (newpos.X < Globals.WORLD_BOUNDS__LEFT || newpos.X > Globals.WORLD_BOUNDS__RIGHT
+                    || newpos.Z < Globals.WORLD_BOUNDS__TOP || newpos.Z > Globals.WORLD_BOUNDS__BOTTOM)
                 {
 
                     newpos.X = 31.0f;

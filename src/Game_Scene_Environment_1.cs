@@ -88,7 +88,7 @@ namespace AskMyAvatar
             this.AskMyAvatarGame.mContentRepository_Scene = this.AskMyAvatarGame.mContentManager_Scene.Load<ContentRepository>("Content_Scene_1");
 
             //----------------------------
-            mEnvironmentManager.Load_EnvironmentSceneLights(this.AskMyAvatarGame.mContentRepository_Scene, "../Content_Scene_1/");
+            mEnvironmentManager.Load_EnvironmentSceneLights(this.AskMyAvatarGame.mContentRepository_Scene, AskMyAvatarGame.CONTENT_ROOT_DIRECTORY_FOR_SCENE_1);
             //--------------------------------------------------------------
 
 

@@ -99,7 +99,7 @@ namespace AskMyAvatar
 
         public override void SetDefaultObjectVisibilityOptions()
         {
-            SceneObject.Visibility = ObjectVisibility.RenderedAndCastsShadows;
+            SceneObject.Visibility = ObjectVisibility.RenderedAndCastShadows;
             AskMyAvatarGame.mEnvironmentManager.SetDefaultObjectVisibilityOptions_ForEnvironment();
         }
 
@@ -290,7 +290,7 @@ namespace AskMyAvatar
                 else
                 {
                     mPlayerFootstepAudioInfo.mFootstepsTimer_Walking += game_time.ElapsedGameTime;
-                    if (mPlayerFootstepAudioInfo.mFootstepsTimer_Walking > TimeSpan.FromSeconds(0.50))
+                    if (mPlayerFootstepAudioInfo.mFootstepsTimer_Walking > TimeSpan.FromSeconds(tPlayerFootstepAudioInfo.FOOTSTEPS_WALKING_AUDIO_SPEED))
                     {
                         AskMyAvatarGame.mcAudioManager.PlayPlayerFootstepsAudio();
                         mPlayerFootstepAudioInfo.mFootstepsTimer_Walking = TimeSpan.Zero;
@@ -345,8 +345,8 @@ namespace AskMyAvatar
             Vector3 End = startray_pos;
             End = startray_pos + forward_direction * 10.0f;
 
-            startray_pos *= 100.0f;
-            End *= 100.0f;
+            startray_pos *= Globals.WORLD_SCALE_MULTIPLIER;
+            End *= Globals.WORLD_SCALE_MULTIPLIER;
 
             AskMyAvatarGame.SetDebugLine(startray_pos, End, Color.Red);
 
@@ -420,14 +420,14 @@ namespace AskMyAvatar
                     bool should_rotate_to_look_player = false;
                     
                     // short distance
-                    if (avatar_distance < 1.3f)
+                    if (avatar_distance < Globals.PLAYER_DISTANCE_TO_AVATAR_BEFORE_DISPLAYING_MESSAGE)
                     {
                         should_rotate_to_look_player = true;
                     }
                     // long distance, only when we are near him
                     else if (avatar_distance < 3.0f)
                     {
-                        if (IsAvatarInPlayersCone(i, 45.0f))
+                        if (IsAvatarInPlayersCone(i, Globals.ANGLE_OF_CONE_FOR_PLAYER_ENGAGING_AVATAR))
                         {
                             should_rotate_to_look_player = true;
                         }
@@ -438,7 +438,7 @@ namespace AskMyAvatar
                         Vector3 avatar_dir = Vector3.Normalize(avatar_pos - player_pos);
                         avatar_dir.Y = 0;
 
-                        float time_step = (float)game_time.ElapsedGameTime.Milliseconds * 1.0f;
+                        float time_step = game_time.ElapsedGameTime.Milliseconds * Globals.AVATAR_ROTATION_SPEED_WHEN_FACING_PLAYER;
 
                         Vector3 cur_avatar_dir = avatar_info.mSunburnsAvatarObject.World.Forward;
                         Vector3 new_avatar_dir = Vector3.Lerp(cur_avatar_dir, avatar_dir, time_step);
@@ -480,10 +480,10 @@ namespace AskMyAvatar
                 float avatar_distance = Vector3.Distance(player_pos, avatar_pos);
 
                 // if we are still close say there is no new message
-                if (avatar_distance < 1.3f)
+                if (avatar_distance < Globals.PLAYER_DISTANCE_TO_AVATAR_BEFORE_DISPLAYING_MESSAGE)
                 {
                     AvatarManagerBase.tAvatarInfo info = AskMyAvatarGame.mAvatarManager.mAvatars[avatar_index];
-                    info.mTimeForNewMessageTimer = TimeSpan.FromSeconds(30.0);      // after 30 seconds  
+                    info.mTimeForNewMessageTimer = TimeSpan.FromSeconds(Globals.NUM_SECONDS_FOR_AVATAR_TO_RETAIN_MESSAGE);      // after 30 seconds  
                     AskMyAvatarGame.mAvatarManager.mAvatars[avatar_index] = info;
                 }
                 // we had left the avatar so disable it
@@ -513,13 +513,13 @@ namespace AskMyAvatar
                 float avatar_distance = Vector3.Distance(player_pos, avatar_pos);
 
 
-                if (avatar_distance < 1.3f)
+                if (avatar_distance < Globals.PLAYER_DISTANCE_TO_AVATAR_BEFORE_DISPLAYING_MESSAGE)
                 {
                     AvatarManagerBase.tAvatarInfo info = AskMyAvatarGame.mAvatarManager.mAvatars[i];        // structs are copies not reference
 
 
                     // let the user interact with the avatar
-                    info.mSunburnsAvatarObject.Visibility = (ObjectVisibility.Rendered | ObjectVisibility.Visible | ObjectVisibility.RenderedAndCastsShadows);
+                    info.mSunburnsAvatarObject.Visibility = (ObjectVisibility.Rendered | ObjectVisibility.Visible | ObjectVisibility.RenderedAndCastShadows);
 
                     if (info.mTimeUntilMessageDisplay <= TimeSpan.Zero)
                     {
@@ -554,7 +554,7 @@ namespace AskMyAvatar
 
                         EnableHotSquare(avatar_pos);
 
-                        info.mTimeForNewMessageTimer = TimeSpan.FromSeconds(30.0); // set timer
+                        info.mTimeForNewMessageTimer = TimeSpan.FromSeconds(Globals.NUM_SECONDS_FOR_AVATAR_TO_RETAIN_MESSAGE); // set timer
 
                         AskMyAvatarGame.mAvatarManager.mAvatars[i] = info;          // save the changes
 
@@ -607,7 +607,7 @@ namespace AskMyAvatar
                 if (mSceneObjectsToHideDuringQuestion[i].Name == "COL_Tree")
                     continue;
 
-                mSceneObjectsToHideDuringQuestion[i].Visibility = (ObjectVisibility.Rendered | ObjectVisibility.Visible | ObjectVisibility.RenderedAndCastsShadows);
+                mSceneObjectsToHideDuringQuestion[i].Visibility = (ObjectVisibility.Rendered | ObjectVisibility.Visible | ObjectVisibility.RenderedAndCastShadows);
 
             }
 
@@ -666,11 +666,11 @@ namespace AskMyAvatar
         void EnableHotSquare(Vector3 avatar_pos)
         {
             mHotSquare.mPosition = avatar_pos;
-            mHotSquare.mPosition *= 100.0f;
+            mHotSquare.mPosition *= Globals.WORLD_SCALE_MULTIPLIER;
             mHotSquare.mPosition.Y += 2.0f;
 
 
-            mHotSquare.mSceneObj.Visibility = ObjectVisibility.RenderedAndCastsShadows;
+            mHotSquare.mSceneObj.Visibility = ObjectVisibility.RenderedAndCastShadows;
         }
 
         public void DisableHotSquare()
@@ -686,7 +686,7 @@ namespace AskMyAvatar
                 return;
 
           
-            mHotSquare.mSpin -= game_time.ElapsedGameTime.Milliseconds * AskMyAvatarGame.GetFrameBasedTimer(game_time, 0.15f);       // can play with this to make the spin slower
+            mHotSquare.mSpin -= game_time.ElapsedGameTime.Milliseconds * AskMyAvatarGame.GetFrameBasedTimer(game_time, Globals.HOT_SQUARE_SPIN_SPEED);       // can play with this to make the spin slower
             if (mHotSquare.mSpin < 0)
                 mHotSquare.mSpin = 360.0f + mHotSquare.mSpin;
 

@@ -62,7 +62,7 @@ namespace AskMyAvatar
             if (mContent_Skybox == null)
             {
                 mContent_Skybox = new ContentManager(AskMyAvatarGame.Services);
-                mContent_Skybox.RootDirectory = "Content_Skybox";
+                mContent_Skybox.RootDirectory = AskMyAvatarGame.CONTENT_ROOT_DIRECTORY_FOR_SKYBOX;
             }
         }
         public void UnloadContentManager_SKYBOX()

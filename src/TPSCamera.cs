@@ -126,7 +126,7 @@ namespace AskMyAvatar
         bool strafing;
 
         float mCameraFOV;
-        float mCameraFOVSpeed = 0.2f;
+        float mCameraFOVSpeed = Globals.FOV_TRANSITION_SPEED_DEFAULT;
         float mCameraFOVToReach;
 
 
@@ -428,8 +428,8 @@ namespace AskMyAvatar
         //---------------------------------------------------
         public void ResetCameraFOV()
         {
-            mCameraFOV = 40.0f;
-            mCameraFOVToReach = 40.0f;
+            mCameraFOV = Globals.CAMERA_FOV__IN_GAME;
+            mCameraFOVToReach = Globals.CAMERA_FOV__IN_GAME;
         }
 
         //---------------------------------------------------

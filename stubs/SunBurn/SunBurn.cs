@@ -21,7 +21,7 @@ namespace SynapseGaming.LightingSystem.Core
     public enum ObjectVisibility
     {
         None = 0, Rendered = 1, CastShadows = 2, RenderedAndCastShadows = 3,
-        Visible = Rendered, PrimaryCaster = CastShadows, SecondaryCaster = CastShadows, RenderedAndCastsShadows = RenderedAndCastShadows
+        Visible = Rendered, PrimaryCaster = CastShadows, SecondaryCaster = CastShadows
     }
 
     public interface IQuery<T> { void FindFast(List<T> results); }
