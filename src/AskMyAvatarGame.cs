@@ -4010,8 +4010,8 @@ namespace AskMyAvatar
             camera.SetCameraFOVToReach(Globals.CAMERA_FOV__IN_GAME, 0.95f);
             
             
-            camera.TransitionTo( ref camera.mPositionOffsetInfo, TPSCamera.PositionOffset, 20f, game_time );
-            camera.TransitionTo( ref camera.mTargetOffsetInfo, TPSCamera.TargetOffset, 20f, game_time );
+            camera.TransitionTo( ref camera.mPositionOffsetInfo, TPSCamera.PositionOffset, TPSCamera.tPositionOffsetInfo.mTRANSITION_TO_POSITION_DURATION, game_time );
+            camera.TransitionTo( ref camera.mTargetOffsetInfo, TPSCamera.TargetOffset, TPSCamera.tPositionOffsetInfo.mTRANSITION_TO_TARGET_DURATION, game_time );
         }
 
         public void SetCameraFOVToReach_PAUSE_MENU(GameTime game_time)
@@ -4021,8 +4021,8 @@ namespace AskMyAvatar
                 camera.SetCameraFOVToReach(Globals.CAMERA_FOV__PAUSE_MENU, Globals.FOV_TRANSITION_SPEED_TO_FROM_PAUSE_MENU);
 
 
-                camera.TransitionTo(ref camera.mPositionOffsetInfo, TPSCamera.PositionOffset_ForQuestion, 20f, game_time);
-                camera.TransitionTo(ref camera.mTargetOffsetInfo, TPSCamera.TargetOffset_ForQuestion, 20f, game_time);
+                camera.TransitionTo(ref camera.mPositionOffsetInfo, TPSCamera.PositionOffset_ForQuestion, TPSCamera.tPositionOffsetInfo.mTRANSITION_TO_POSITION_DURATION, game_time);
+                camera.TransitionTo(ref camera.mTargetOffsetInfo, TPSCamera.TargetOffset_ForQuestion, TPSCamera.tPositionOffsetInfo.mTRANSITION_TO_TARGET_DURATION, game_time);
             }
         }
 
@@ -4033,8 +4033,8 @@ namespace AskMyAvatar
                 camera.SetCameraFOVToReach(Globals.CAMERA_FOV__QUESTIONS, Globals.FOV_TRANSITION_SPEED_TO_FROM_QUESTIONS_MENU);
 
 
-                camera.TransitionTo(ref camera.mPositionOffsetInfo, TPSCamera.PositionOffset_ForQuestion, 20f, game_time);
-                camera.TransitionTo(ref camera.mTargetOffsetInfo, TPSCamera.TargetOffset_ForQuestion, 20f, game_time);
+                camera.TransitionTo(ref camera.mPositionOffsetInfo, TPSCamera.PositionOffset_ForQuestion, TPSCamera.tPositionOffsetInfo.mTRANSITION_TO_POSITION_DURATION, game_time);
+                camera.TransitionTo(ref camera.mTargetOffsetInfo, TPSCamera.TargetOffset_ForQuestion, TPSCamera.tPositionOffsetInfo.mTRANSITION_TO_TARGET_DURATION, game_time);
             }
         }
 
