@@ -16,7 +16,7 @@ namespace AskMyAvatar
     public class EnvironmentManager
     {
         AskMyAvatarGame askmyavatar_game;
-        PlayField mArcadeRoom;
+        PlayField mPlayField;
         eEnvironments mCurrentEnvironemnt;
         bool mNewLocationOptionLocked = true;
 
@@ -47,10 +47,10 @@ namespace AskMyAvatar
         }
 
         //MAIN METHODS //-----------------------------------
-        public void Initialize(AskMyAvatarGame askmyavatar, PlayField arcade_room)
+        public void Initialize(AskMyAvatarGame askmyavatar, PlayField play_field)
         {
             AskMyAvatarGame = askmyavatar;
-            mArcadeRoom = arcade_room;
+            mPlayField = play_field;
 
             //Initialize the Environment classes.
             mEnvironment_1 = new Environment_1();
