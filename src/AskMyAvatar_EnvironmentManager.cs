@@ -94,12 +94,12 @@ namespace AskMyAvatar
         public void Load_EnvironmentSceneLights(ContentRepository content_repository, string content_repository_path)
         {
             AskMyAvatarGame.DisplayWhatsBeingLoaded("Load Environment/Environment.");
-            AskMyAvatarGame.mEnvironment = content_repository.Load<SceneEnvironment>(@content_repository_path+ "Environment/Environment");
+            AskMyAvatarGame.mEnvironment = content_repository.Load<SceneEnvironment>(content_repository_path+ "Environment/Environment");
             AskMyAvatarGame.mVisibleDistance_Fixed = AskMyAvatarGame.mEnvironment.VisibleDistance;
 
 
             AskMyAvatarGame.DisplayWhatsBeingLoaded("Load \"Scenes/Scene\" file");
-            SynapseGaming.LightingSystem.Rendering.Scene scene = content_repository.Load<SynapseGaming.LightingSystem.Rendering.Scene>(@content_repository_path+"Scenes/Scene");
+            SynapseGaming.LightingSystem.Rendering.Scene scene = content_repository.Load<SynapseGaming.LightingSystem.Rendering.Scene>(content_repository_path+"Scenes/Scene");
 
             AskMyAvatarGame.DisplayWhatsBeingLoaded("LightManager.Submit( scene )");
             AskMyAvatarGame.mSceneInterface.LightManager.Submit(scene);
@@ -107,7 +107,7 @@ namespace AskMyAvatar
             AskMyAvatarGame.mSceneInterface.ObjectManager.Submit(scene);
 
             AskMyAvatarGame.DisplayWhatsBeingLoaded("Load \"Lights/Lights\" file");
-            SynapseGaming.LightingSystem.Rendering.Scene scene_lights = content_repository.Load<SynapseGaming.LightingSystem.Rendering.Scene>(@content_repository_path+"Lights\\Lights");
+            SynapseGaming.LightingSystem.Rendering.Scene scene_lights = content_repository.Load<SynapseGaming.LightingSystem.Rendering.Scene>(content_repository_path+"Lights\\Lights");
 
             //have also to submit scene lights into ObjectManager to control the rendering of the static mesh within the q3bsp.    
             AskMyAvatarGame.DisplayWhatsBeingLoaded("ObjectManager.Submit( scenelights )");

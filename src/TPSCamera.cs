@@ -446,9 +446,9 @@ namespace AskMyAvatar
             offset_info.mTransitionPerFrame = Vector3.Zero;
 
             //--------------
-            float x_offset = (float)(Math.Abs(offset_info.mCurrent.X - offset_info.mTransitionTo.X) / transition_duration);
-            float y_offset = (float)(Math.Abs(offset_info.mCurrent.Y - offset_info.mTransitionTo.Y) / transition_duration);
-            float z_offset = (float)(Math.Abs(offset_info.mCurrent.Z - offset_info.mTransitionTo.Z) / transition_duration);
+            float x_offset = Math.Abs(offset_info.mCurrent.X - offset_info.mTransitionTo.X) / transition_duration;
+            float y_offset = Math.Abs(offset_info.mCurrent.Y - offset_info.mTransitionTo.Y) / transition_duration;
+            float z_offset = Math.Abs(offset_info.mCurrent.Z - offset_info.mTransitionTo.Z) / transition_duration;
 
             if (offset_info.mTransitionTo.X < offset_info.mCurrent.X)
             {
@@ -474,10 +474,7 @@ namespace AskMyAvatar
 
             if (offset_info.mIsTransitioning)
             {
-                float x = offset_info.mTransitionPerFrame.X;
-                float y = offset_info.mTransitionPerFrame.Y;
-                float z = offset_info.mTransitionPerFrame.Z;
-                offset_info.mCurrent = offset_info.mCurrent + new Vector3(x, y, z);
+                offset_info.mCurrent = offset_info.mCurrent + offset_info.mTransitionPerFrame;
 
                 float dist_from_target = (offset_info.mCurrent - offset_info.mTransitionTo).Length();
 
