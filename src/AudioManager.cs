@@ -30,7 +30,7 @@ namespace AskMyAvatar
         private int activeCues_highWaterMark = 0;
         private float mCurrentGameTime;
 
-        private const int MAX_CUES = 15;
+        private const int MAX_CUES = AskMyAvatarGame.MAX_AUDIO_CUES_PLAYED_AT_ONCE;
 
         //:: Each of these categories includes a "volume" variable
         //
@@ -60,7 +60,7 @@ namespace AskMyAvatar
         ///
         /// Description:  To make sure we don't perform unnecessary 3D computations, we will use a simple cue pool.
         ///
-        public List<Cue3D> activeCues = new List<Cue3D>(15);
+        public List<Cue3D> activeCues = new List<Cue3D>(MAX_CUES);
         private Stack<Cue3D> cuePool = new Stack<Cue3D>();
         
 
@@ -85,7 +85,7 @@ namespace AskMyAvatar
             //
             try
             {
-                string contentFolder = "Content";
+                string contentFolder = AskMyAvatarGame.CONTENT_ROOT_DIRECTORY;
 
                 mcAudioManager = new AudioEngine(contentFolder + @"\Audio\cat.xgs");
                 mSoundBank = new SoundBank(mcAudioManager, contentFolder + @"\Audio\Sound Bank.xsb");
@@ -203,9 +203,9 @@ namespace AskMyAvatar
             if (cueName == "")
                 return null;
 
-            if (cueName == "MUSIC_JourneyHome" || cueName == "JourneyHome")
+            if (cueName == AskMyAvatarGame.AUDIO_STRING__GAME_MUSIC || cueName == AskMyAvatarGame.AUDIO_STRING__MUSIC_TRACK_01_DISPLAY_NAME)
             {
-                if (this.IsPlaying("MUSIC_JourneyHome") == true)
+                if (this.IsPlaying(AskMyAvatarGame.AUDIO_STRING__GAME_MUSIC) == true)
                     return null;
 
                 if (mMusicWaveBank.IsPrepared == false)
@@ -323,7 +323,7 @@ namespace AskMyAvatar
         public bool AudioCueIsExemptFromStopping(string cueName)
         {
             //:: any music cue can not be stopped by the system, for obvious reasons; likewise Ambience Genre cues
-            if (cueName.Contains("MUSIC_") == true)
+            if (cueName.Contains(AskMyAvatarGame.AUDIO_STRING__MUSIC_HEADER) == true)
                 return true;
 
             if (cueName.Contains("AmbientGenre_") == true)

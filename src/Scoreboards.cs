@@ -172,7 +172,7 @@ namespace AskMyAvatar
             mAlreadyFilledInFriendsList = false;
             mOnlineInfoTransparency = 0;
             MAX_VIEWABLE_PAGES = 384;
-            if (5000f / MAX_SCORE_ENTRIES_IN_LARGE_VIEW > MAX_VIEWABLE_PAGES)
+            if ((float)Globals.MAX_SCOREBOARD_ENTRIES_COUNT_PER_GAME_MODE / MAX_SCORE_ENTRIES_IN_LARGE_VIEW > MAX_VIEWABLE_PAGES)
                 MAX_VIEWABLE_PAGES++;
             AskMyAvatarGame.Determine_IsPlayerAllowedToSeeDetailedOnlineInfo();
         }
@@ -198,7 +198,7 @@ namespace AskMyAvatar
 
             int numLists = 1;
 
-            mScores = new TopScoreListContainer(numLists, 5000);
+            mScores = new TopScoreListContainer(numLists, Globals.MAX_SCOREBOARD_ENTRIES_COUNT_PER_GAME_MODE);
         }
 
         public void CreateScores(System.IO.BinaryReader reader, int major_version, int minor_version)
@@ -289,7 +289,7 @@ namespace AskMyAvatar
         {
             for (int c = 0; c < 1; c++)
             {
-                for (int i = 0; i < 5000; i++)
+                for (int i = 0; i < Globals.MAX_SCOREBOARD_ENTRIES_COUNT_PER_GAME_MODE; i++)
                 {
                     DEBUG_AddOneScoreEntry(i);
                 }
@@ -303,7 +303,7 @@ namespace AskMyAvatar
             string random_gamer_tag = "Player " + random_gamer_tag_number.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
             string answers = "";
-            int num_chars = 523;
+            int num_chars = Globals.MAX_QUESTIONS;
 
             for (int i = 0; i < num_chars; i++)
             {
@@ -347,7 +347,7 @@ namespace AskMyAvatar
                     if (gamer.IsSignedInToLive && gamer.Privileges.AllowCommunication != GamerPrivilegeSetting.Blocked)
                     {
                         IEnumerable<Gamer> list = null;
-                        Guide.ShowComposeMessage(AskMyAvatarGame.GetPlayerIndex(), "Play Ask My Avatar!", list);
+                        Guide.ShowComposeMessage(AskMyAvatarGame.GetPlayerIndex(), AskMyAvatarGame.GAME_INVITE_MESSAGE, list);
                     }
                 }
             }
@@ -385,7 +385,7 @@ namespace AskMyAvatar
             if (mCurrentScoreboardPage > GetTotalNumPagesWithData(listIndex_gameMode) - 1)
                 mCurrentScoreboardPage = 0;
 
-            AskMyAvatarGame.mcAudioManager.Play3DCue("OptionNavigation", AskMyAvatarGame.GetAudioCameraObject());
+            AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_OptionNavigation, AskMyAvatarGame.GetAudioCameraObject());
         }
         private void ShowPreviousPage(int listIndex_gameMode)
         {
@@ -398,7 +398,7 @@ namespace AskMyAvatar
             if (mCurrentScoreboardPage < 0)
                 mCurrentScoreboardPage = GetTotalNumPagesWithData(listIndex_gameMode) - 1;
 
-            AskMyAvatarGame.mcAudioManager.Play3DCue("OptionNavigation", AskMyAvatarGame.GetAudioCameraObject());
+            AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_OptionNavigation, AskMyAvatarGame.GetAudioCameraObject());
         }
 
         private void ChangeFilter(int listIndex_gameMode)
@@ -406,7 +406,7 @@ namespace AskMyAvatar
             if (IsScoreboardLocked())
                 return;
 
-            AskMyAvatarGame.mcAudioManager.Play3DCue("OptionSelection", AskMyAvatarGame.GetAudioCameraObject());
+            AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_OptionSelection, AskMyAvatarGame.GetAudioCameraObject());
 
             if (mFilterState == FilterActions.SCOREBOARD_FILTER_EVERYONE) // GLOBAL
             {
@@ -430,7 +430,7 @@ namespace AskMyAvatar
 
         private void ExitLargeScoreboards()
         {
-            AskMyAvatarGame.mcAudioManager.Play3DCue("BackSelection", AskMyAvatarGame.GetAudioCameraObject());
+            AskMyAvatarGame.mcAudioManager.Play3DCue(AskMyAvatarGame.AUDIO_STRING__SND_BackSelection, AskMyAvatarGame.GetAudioCameraObject());
 
             mCurrentScoreboardPage = 0;
             mFilterState = FilterActions.SCOREBOARD_FILTER_EVERYONE;
@@ -674,7 +674,7 @@ namespace AskMyAvatar
                         DebugLines.DrawLine(sprite_batch, Color.White, start_pos, end_pos);
                     }
                 }
-                const float pos_y_start = 0.38f;
+                const float pos_y_start = SCOREBOARD_TEXT_POS_Y;
                 float row_pos_y = AskMyAvatarGame.gScreenSize_Height * pos_y_start;
 
                 for (int i = 0; i < maxEntriesPerPage; i++)
