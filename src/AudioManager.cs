@@ -20,7 +20,7 @@ namespace AskMyAvatar
 
         //:: XAct Engine handles:
         //
-        private AudioEngine mcAudioManager;
+        private AudioEngine mAudioEngine;
         private WaveBank mWaveBank;
         private WaveBank mMusicWaveBank;
         private SoundBank mSoundBank;
@@ -87,27 +87,27 @@ namespace AskMyAvatar
             {
                 string contentFolder = AskMyAvatarGame.CONTENT_ROOT_DIRECTORY;
 
-                mcAudioManager = new AudioEngine(contentFolder + @"\Audio\cat.xgs");
-                mSoundBank = new SoundBank(mcAudioManager, contentFolder + @"\Audio\Sound Bank.xsb");
-                mWaveBank = new WaveBank(mcAudioManager, contentFolder + @"\Audio\Wave Bank.xwb");
-                mMusicWaveBank = new WaveBank(mcAudioManager, contentFolder + @"\Audio\Music Wave Bank.xwb");     // MonoGame DesktopGL has no XACT streaming: the music bank is loaded in memory
+                mAudioEngine = new AudioEngine(contentFolder + @"\Audio\cat.xgs");
+                mSoundBank = new SoundBank(mAudioEngine, contentFolder + @"\Audio\Sound Bank.xsb");
+                mWaveBank = new WaveBank(mAudioEngine, contentFolder + @"\Audio\Wave Bank.xwb");
+                mMusicWaveBank = new WaveBank(mAudioEngine, contentFolder + @"\Audio\Music Wave Bank.xwb");     // MonoGame DesktopGL has no XACT streaming: the music bank is loaded in memory
             }
             catch (Exception)
             {
-                mcAudioManager = null;
+                mAudioEngine = null;
                 mWaveBank = null;
                 mMusicWaveBank = null;
                 mSoundBank = null;
             }
 
 
-            if (mcAudioManager != null)
+            if (mAudioEngine != null)
             {
-                mCategory_Global = mcAudioManager.GetCategory("Global");
-                mCategory_Default = mcAudioManager.GetCategory("Default");
-                mCategory_Music = mcAudioManager.GetCategory("Music");
-                mCategory_AmbientLoops = mcAudioManager.GetCategory("AmbientLoops");
-                mCategory_CustomMachines = mcAudioManager.GetCategory("CustomMachines");
+                mCategory_Global = mAudioEngine.GetCategory("Global");
+                mCategory_Default = mAudioEngine.GetCategory("Default");
+                mCategory_Music = mAudioEngine.GetCategory("Music");
+                mCategory_AmbientLoops = mAudioEngine.GetCategory("AmbientLoops");
+                mCategory_CustomMachines = mAudioEngine.GetCategory("CustomMachines");
             }
 
             //:: Finally finish off by calling the Update call
@@ -131,9 +131,9 @@ namespace AskMyAvatar
                 {
                     mMusicWaveBank.Dispose();
                 }
-                if (mcAudioManager != null)
+                if (mAudioEngine != null)
                 {
-                    mcAudioManager.Dispose();
+                    mAudioEngine.Dispose();
                 }
             }
         }
@@ -143,7 +143,7 @@ namespace AskMyAvatar
         /// </summary>
         public void Update(GameTime game_time)
         {
-            if (mcAudioManager == null)
+            if (mAudioEngine == null)
                 return;
 
             mCurrentGameTime = (float)game_time.TotalGameTime.TotalMilliseconds;
@@ -188,7 +188,7 @@ namespace AskMyAvatar
 
             //:: Do any XACT Engine updates we need to do here
             //
-            mcAudioManager.Update();
+            mAudioEngine.Update();
         }
 
         /// ////////////////////////////////////////////////////////////////
@@ -197,7 +197,7 @@ namespace AskMyAvatar
         ///
         public Cue Play3DCue(string cueName, IAudioEmitter emitter)
         {
-            if (mcAudioManager == null)
+            if (mAudioEngine == null)
                 return null;
 
             if (cueName == "")
@@ -335,7 +335,7 @@ namespace AskMyAvatar
 
         public void StopAllAudioExceptMusic()
         {
-            if (mcAudioManager == null)
+            if (mAudioEngine == null)
                 return;
 
             //:: Stop SFX cues that are currently playing;
@@ -350,7 +350,7 @@ namespace AskMyAvatar
 
         public void StopAnyCustomAudioPlaying()
         {
-            if (mcAudioManager == null)
+            if (mAudioEngine == null)
                 return;
 
             mCategory_CustomMachines.Stop(AudioStopOptions.Immediate);
@@ -475,7 +475,7 @@ namespace AskMyAvatar
 
         public void PauseAllAudio()
         {
-            if (mcAudioManager == null)
+            if (mAudioEngine == null)
                 return;
 
             //:: Iterate through the cue list
@@ -500,7 +500,7 @@ namespace AskMyAvatar
         /// </summary>
         public void ResumeAllAudio()
         {
-            if (mcAudioManager == null)
+            if (mAudioEngine == null)
                 return;
 
             //:: Iterate through the cue list
@@ -524,7 +524,7 @@ namespace AskMyAvatar
 
         public void SetVolume(AudioCategory category, float volume)
         {
-            if (mcAudioManager == null)
+            if (mAudioEngine == null)
                 return;
 
             MathHelper.Clamp(volume + 0.01f, 0.0f, 1.0f);
@@ -559,7 +559,7 @@ namespace AskMyAvatar
         };
         public void EnableAvatar(int machine_index)
         {
-            if (mcAudioManager == null)
+            if (mAudioEngine == null)
             {
                 return;
             }
@@ -567,7 +567,7 @@ namespace AskMyAvatar
 
         public void DisableAvatar()
         {
-            if (mcAudioManager == null)
+            if (mAudioEngine == null)
             {
                 return;
             }

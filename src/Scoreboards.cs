@@ -209,8 +209,8 @@ namespace AskMyAvatar
         public void ClearScores()
         {
             // clear all lists
-            int numLists = mScores.getFullListSize(0);
-            for (int i = 0; i < numLists; i++)
+            int num_entries = mScores.getFullListSize(0);
+            for (int i = 0; i < num_entries; i++)
             {
                 mScores.removeTopEntry(0);
             }
@@ -753,14 +753,14 @@ namespace AskMyAvatar
                     else
                         filter_string = "Friends";
 
-                    float free_case_filter_x = pos_x + mTextureWidth * SCOREBOARD_FILTER_TEXT_POS_X;
-                    float free_case_filter_y = pos_y + mTextureHeight * SCOREBOARD_FILTER_TEXT_POS_Y;
+                    float filter_text_x = pos_x + mTextureWidth * SCOREBOARD_FILTER_TEXT_POS_X;
+                    float filter_text_y = pos_y + mTextureHeight * SCOREBOARD_FILTER_TEXT_POS_Y;
 
-                    Vector2 free_case_pos = new Vector2(free_case_filter_x, free_case_filter_y);
+                    Vector2 filter_text_pos = new Vector2(filter_text_x, filter_text_y);
 
                     Vector2 offset = font.MeasureString(filter_string);
-                    free_case_pos -= offset;
-                    AskMyAvatarGame.DrawStringWithShadow(sprite_batch, AskMyAvatarGame.mcFont_18, filter_string, free_case_pos, Color.White);
+                    filter_text_pos -= offset;
+                    AskMyAvatarGame.DrawStringWithShadow(sprite_batch, AskMyAvatarGame.mcFont_18, filter_string, filter_text_pos, Color.White);
                 }
             }
         }
