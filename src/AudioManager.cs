@@ -282,7 +282,7 @@ namespace AskMyAvatar
 
                     //:: Track which sound is the oldest in the queue
                     //
-                    if (mostOldIndex == (float)(-1))
+                    if (mostOldIndex == -1)
                     {
                         //:: if it's the 1st value we see, we need to remember this. So log the time
                         //:: and remember this value

@@ -179,8 +179,7 @@ namespace AskMyAvatar
 
         public bool Update(GameTime game_time)
         {
-            bool retval = ProcessInput(game_time);
-            return retval;
+            return ProcessInput(game_time);
         }
 
         public void CreateScores()
@@ -473,8 +472,7 @@ namespace AskMyAvatar
                 return true;
 
             // input
-            bool retval = ProcessInput_Scoreboards(game_time);
-            return retval;
+            return ProcessInput_Scoreboards(game_time);
         }
         private bool ProcessInput_Scoreboards(GameTime game_time)
         {
